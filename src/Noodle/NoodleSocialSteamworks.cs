@@ -1,0 +1,7 @@
+namespace Noodle {
+    /// <summary>
+    /// Adds nothing, so it behaves exactly as the base implementation.
+    /// </summary>
+    public class NoodleSocialSteamworks : Noodle.NoodleSocial.NoodleSocialBaseImplementation {
+    }
+}
