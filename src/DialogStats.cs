@@ -48,7 +48,7 @@ public class DialogStats : Dialog {
                 medal.AddBanner(banners, lockedOrUnlocked);
                 needBannerSpacer = true;
             }
-            if (banners >= Medal.rankStatesValues[(int)RankStates.UNLOCKED]) {
+            if (banners >= Medal.rankStatesValues[(int)Rank_States.Cleared]) {
                 medal.Sparkle();
             }
             medalSpacer.AddChild(medal);
@@ -237,7 +237,7 @@ public class DialogStats : Dialog {
     public override void HandleUpdate() {
         if (_sharing) {
             SocialManager.instance.Update(MmmFingersMain.time);
-            if (SocialManager.instance.state == SocialStates.IDLE) {
+            if (SocialManager.instance.state == SocialStates.Idle) {
                 _sharing = false;
                 Go.to(_buttonInfo, 0.2f, new TweenConfig().floatProp("alpha", 1.0f));
                 Go.to(_buttonClose, 0.2f, new TweenConfig().floatProp("alpha", 1.0f));

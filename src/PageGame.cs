@@ -861,7 +861,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 
 		// Only one tray message is shown at a time, so each check also requires the tray to be
 		// closed, and a message that cannot be shown waits for a later frame.
-		if((_statCheckTimer < 0f) && (_statsTray.state == TrayStates.Closed))
+		if((_statCheckTimer < 0f) && (_statsTray.state == TrayStates.Idle))
 		{
 			// friend rank
 			if(NoodleSocial.Instance.IsSignedIn() &&
@@ -882,7 +882,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			if(NoodleSocial.Instance.IsSignedIn() &&
                (ScoresAndAchievementsManager.instance.scoreLoadState == ScoreLoadStates.Done) &&
                (ScoresAndAchievementsManager.instance.globalRank != Stats.instance.lastReportedGlobalRank) &&
-               (_statsTray.state == TrayStates.Closed))
+               (_statsTray.state == TrayStates.Idle))
 			{
 				if (Stats.instance.lastReportedGlobalRank != -1)
 				{
@@ -915,7 +915,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 				// shown precision never bring up the tray.
 				string percentageText = percentage.ToString("N1");
 				string lastReportedPercentageText = Stats.instance.lastReportedCompletionPercentage.ToString("N1");
-				if (!percentageText.Equals(lastReportedPercentageText) && (_statsTray.state == TrayStates.Closed))
+				if (!percentageText.Equals(lastReportedPercentageText) && (_statsTray.state == TrayStates.Idle))
 				{
 					_statsTray.Show(_buttonStats.x, _buttonStats.y, TextManager.GetInstance().GetText("STATS_TRAY_GAME_COMPLETION"), Stats.instance.lastReportedCompletionPercentage, percentage, "N1", false);
 					Stats.instance.lastReportedCompletionPercentage = percentage;
