@@ -70,6 +70,7 @@ public static class Play
                         Host.Frame(1f / 60f);
                         if (Host.quitRequested)
                         {
+                            Console.WriteLine("(the game quit)");
                             return;
                         }
                     }

@@ -175,7 +175,7 @@ namespace Noodle {
         }
 
         public void ShowLeaderboard(string localID) {
-            m_impl.ShowLeaderboard(localID);
+            m_impl.ShowLeaderboard(GetStoreSpecificLeaderboardID(localID));
         }
         #endregion PUBLIC INTERFACE
 
