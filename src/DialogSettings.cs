@@ -382,7 +382,7 @@ public class DialogSettings : Dialog {
             FTouchManager.isEnabled = false;
             GdprConsentPopupWindow.Show((bool trackingAllowed) => {
                 NoodleNewsClient.StartSession("google", !trackingAllowed);
-                ChartboostSDK.Chartboost.setPIDataUseConsent(ChartboostSDK.CBPIDataUseConsent.YesBehavioral);
+                ChartboostSDK.Chartboost.setPIDataUseConsent(trackingAllowed ? ChartboostSDK.CBPIDataUseConsent.YesBehavioral : ChartboostSDK.CBPIDataUseConsent.NoBehavioral);
                 FTouchManager.isEnabled = true;
             });
         }

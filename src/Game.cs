@@ -419,7 +419,7 @@ public class Game : FContainer
 		{
 			// New hits are stored so later runs can replay them; replayed ones skip the grow
 			// animation through Finish and are not stored again.
-			Splatters.instance.AddSplatter(splatter.gameX, splatter.gameY, splatter.rotation, splatter.endSize, splatter.alpha, splatter.type);
+			Splatters.instance.AddSplatter(splatter.gameX, splatter.gameY, splatter.rotation, splatter.startSize, splatter.alpha, splatter.type);
 		}
 		else
 		{
@@ -453,11 +453,11 @@ public class Game : FContainer
 		}
 		
 		// For example a move of 100 gives 3 steps of 33.3 units. Sampling starts at the current
-		// point and steps along the direction of travel.
+		// point and steps back along the path towards the previous point.
 		int steps = (int)(_touchDistance / 40f) + 1;
 		float moveStep = _touchDistance / steps;
 		
-		Vector2 normalized = _scaledTouchPosition - _scaledOldTouchPosition;
+		Vector2 normalized = _scaledOldTouchPosition - _scaledTouchPosition;
 		normalized.Normalize();
 		normalized *= moveStep;
 		

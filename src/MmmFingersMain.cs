@@ -49,6 +49,11 @@ public class MmmFingersMain : MonoBehaviour
 
         Stats.instance.ResetSession();
 
+        // The saved graphics quality applies from the start, as the settings dialog applies it.
+        bool lowQuality = Settings.instance.qualityLevel == QualityLevel.Low;
+        QualitySettings.SetQualityLevel(lowQuality ? 0 : 2, true);
+        Application.targetFrameRate = lowQuality ? 45 : 60;
+
         this.GoToPage(PageTypes.LoadingPage);
     }
 

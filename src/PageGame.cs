@@ -1189,6 +1189,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 					// A jump counts as a release, so the release warning is shown again; a gizmo
 					// hit clears the warning instead.
 					Stats.instance.showReleaseWarning = true;
+					_game.gameOver = true;
 					_stateMachine.HandleEvent(GamePageEvents.Game_Over);
 				}
 			}
