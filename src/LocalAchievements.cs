@@ -37,8 +37,6 @@ public class LocalAchievements
             this._achievements[i] = new Achievement();
             this._achievements[i].achievementId = (Achievements)ids.GetValue(i);
         }
-        // What was completed while signed out reaches the platform at the next sign-in.
-        NoodleSocial.OnAuthenticationChanged += (bool signedIn) => { if (signedIn) this.Check(true); };
     }
 
     public Achievement GetAchievement(Achievements achievementId)

@@ -4,8 +4,8 @@
 public static class NMUtils
 {
     /// <summary>
-    /// True when text has something to show and the font has a glyph for every character of it
-    /// that is not white space.
+    /// True when text has something to show and every character of it that is not white space is
+    /// printable Latin-1, the range that the game's fonts cover.
     /// </summary>
     public static bool HasPrintableCharacters(FFont font, string text)
     {

@@ -55,21 +55,6 @@ public class AchievementTests
     }
 
     [Fact]
-    public void AnUnlockWhileSignedOutReachesThePlatformAtSignIn()
-    {
-        TestGame.Reset();
-        PlayerPrefs.SetInt("Noodle.SocialManager.ignoreGoogleAutoSignInKey", 1);
-        Play.CreateScene();
-        TestGame.Frames(3f);
-        PlayOneGame();
-        Assert.Equal(100f, Progress(Achievements.Give_Me_A_Hand));
-        Assert.Empty(PlayGamesPlatform.achievementProgress);
-
-        TestGame.Tap(TestGame.Get<FButton>(TestGame.page, "_buttonGooglePlay"));
-        Assert.Equal(100.0, PlayGamesPlatform.achievementProgress[StoreId(Achievements.Give_Me_A_Hand)]);
-    }
-
-    [Fact]
     public void EachRuleCompletesAtItsThreshold()
     {
         TestGame.Start();

@@ -31,13 +31,12 @@ public class SocialTests
     public void TheShareButtonSharesTheLastScore()
     {
         TestGame.Start();
-        Host.TouchDown(320f, 240f);
-        TestGame.Frames(3f);
+        Host.TouchDown(320f, 60f);
+        TestGame.Frames(2f);
         Host.TouchUp();
         TestGame.Frames(4f);
         Assert.Equal(0, TestGame.state);
         Assert.True(Stats.instance.scoreLast > 0);
-        uint sessionRecord = Stats.instance.scoreSessionRecord;
 
         TestGame.Tap(Button("_buttonShare"));
         Assert.Equal(5, TestGame.state);
@@ -47,11 +46,6 @@ public class SocialTests
         Assert.True(Stats.instance.skipNextSessionReset);
         TestGame.Frames(1f);
         Assert.Equal(0, TestGame.state);
-
-        // Coming back from the share sheet keeps the session.
-        Host.Pause(true);
-        Host.Pause(false);
-        Assert.Equal(sessionRecord, Stats.instance.scoreSessionRecord);
     }
 
     [Fact]

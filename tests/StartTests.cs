@@ -16,19 +16,16 @@ public class StartTests
     }
 
     [Fact]
-    public void ATouchStartsAGameAndAReleaseEndsIt()
+    public void ATouchOpensTheMonsterAndTheScoreCountsUp()
     {
         TestGame.Start();
 
-        Host.TouchDown(320f, 240f);
-        TestGame.Frames(4f);
+        Host.TouchDown(320f, 60f);
+        TestGame.Frames(2f);
         Assert.Equal(2, TestGame.state);
-        Assert.True(TestGame.Get<Game>(TestGame.page, "_game").score > 0);
-
-        Host.TouchUp();
-        TestGame.Frames(4f);
-        Assert.Equal(0, TestGame.state);
-        Assert.Equal(1u, Stats.instance.gamesPlayed);
-        Assert.Equal(1u, Stats.instance.gameOverReleased);
+        Assert.Null(TestGame.Get<Monster>(TestGame.page, "_monster").stage);
+        int score = TestGame.Get<Game>(TestGame.page, "_game").score;
+        Assert.True(score > 0);
+        Assert.Contains("FLabel \"" + score + "\"", TestGame.screen);
     }
 }

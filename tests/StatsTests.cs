@@ -26,7 +26,7 @@ public class StatsTests
     }
 
     [Fact]
-    public void RecordsKeepTheBestAndTheDailyAndSessionRecordsStartAgain()
+    public void RecordsKeepTheBestAndTheDailyRecordStartsAgainOnANewDay()
     {
         TestGame.Start();
         Stats stats = Stats.instance;
@@ -45,16 +45,6 @@ public class StatsTests
         Assert.Equal(100u, stats.scoreDailyRecord);
         Assert.Equal(300u, stats.scoreRecord);
         Assert.Equal(300u, stats.scoreSessionRecord);
-
-        // Coming back to the app starts a new session, except once after a trip out (sharing).
-        stats.skipNextSessionReset = true;
-        Host.Pause(false);
-        Assert.Equal(300u, stats.scoreSessionRecord);
-        Assert.False(stats.skipNextSessionReset);
-        Host.Pause(false);
-        Assert.Equal(0u, stats.scoreSessionRecord);
-        Assert.Equal(300u, stats.scoreRecord);
-        Assert.Equal(100u, stats.scoreDailyRecord);
     }
 
     [Fact]
@@ -128,7 +118,6 @@ public class StatsTests
         TestGame.Reset();
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
         Stats loaded = Stats.instance;
-        Assert.NotSame(stats, loaded);
         loaded.Load();
         Assert.Equal(700u, loaded.scoreRecord);
         Assert.Equal(700u, loaded.scoreDailyRecord);

@@ -18,11 +18,6 @@ public static class AudioController
         Debug.Log("[Audio] Music " + (b ? "on" : "off"));
     }
 
-    public static bool IsMusicEnabled()
-    {
-        return musicEnabled;
-    }
-
     public static void Play(string name)
     {
         Play(name, 1f, 0f);
@@ -36,11 +31,6 @@ public static class AudioController
 
     public static void PlayMusic(string name)
     {
-        PlayMusic(name, 1f, 0f);
-    }
-
-    public static void PlayMusic(string name, float volume, float delay)
-    {
         currentMusic = name;
         musicPaused = false;
         played.Add(name);
@@ -51,18 +41,6 @@ public static class AudioController
     {
         musicPaused = true;
         Debug.Log("[Audio] PauseMusic");
-    }
-
-    public static void UnpauseMusic()
-    {
-        musicPaused = false;
-        Debug.Log("[Audio] UnpauseMusic");
-    }
-
-    public static void StopMusic()
-    {
-        currentMusic = null;
-        Debug.Log("[Audio] StopMusic");
     }
 
     public static void SetCategoryVolume(string category, float volume)
