@@ -30,31 +30,6 @@ public class DialogTests
         return TestGame.Get<List<FNode>>(container, "_childNodes").Find(node => node is T) as T;
     }
 
-    private static string Log(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
-    }
-
-    private static void Restart()
-    {
-        string prefs = Environment.GetEnvironmentVariable("PLAYERPREFS_PATH");
-        PlayerPrefs.Save();
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
-        Play.CreateScene();
-        TestGame.Frames(3f);
-    }
 
     private static int Count(string text, string part)
     {
@@ -86,7 +61,7 @@ public class DialogTests
         Assert.Equal(5, PlayerPrefs.GetInt("Settings_SplatterColor"));
         Assert.Equal((int)QualityLevel.Low, PlayerPrefs.GetInt("Settings_QualityLevel", -1));
 
-        Restart();
+        TestGame.Restart();
         Assert.False(AudioController.musicEnabled);
         Assert.Equal(0f, AudioController.GetCategoryVolume("Sound FXs"));
         Assert.Equal(45, Application.targetFrameRate);
@@ -104,7 +79,7 @@ public class DialogTests
         Dialog settings = Open("_buttonSettings");
 
         GdprConsentPopupWindow.trackingAllowed = false;
-        string log = Log(() => TapIn(settings, "_buttonGDPR"));
+        string log = TestGame.Log(() => TapIn(settings, "_buttonGDPR"));
         Assert.Contains("[Gdpr] consent popup", log);
         Assert.Contains("limit tracking True", log);
         Assert.Equal(ChartboostSDK.CBPIDataUseConsent.NoBehavioral, ChartboostSDK.Chartboost.piDataUseConsent);
@@ -233,7 +208,7 @@ public class DialogTests
         FButton moreGames = Page<FButton>("_buttonMoreGames");
 
         // A button's touch is not the game's: holding it starts no game.
-        string log = Log(() =>
+        string log = TestGame.Log(() =>
         {
             TestGame.Down(moreGames);
             TestGame.Frames(1.5f);
@@ -246,7 +221,7 @@ public class DialogTests
         // A dialog that has just opened lies over the title's buttons, still sliding away.
         TestGame.Tap(Page<FButton>("_buttonSettings"));
         Assert.NotNull(moreGames.stage);
-        log = Log(() => TestGame.Tap(moreGames));
+        log = TestGame.Log(() => TestGame.Tap(moreGames));
         Assert.DoesNotContain("more games", log);
         Assert.IsType<DialogSettings>(Page<Dialog>("_dialog"));
     }

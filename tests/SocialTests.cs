@@ -11,22 +11,6 @@ public class SocialTests
         return TestGame.Get<FButton>(TestGame.page, field);
     }
 
-    private static string Log(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
-    }
-
     [Fact]
     public void TheShareButtonSharesTheLastScore()
     {
@@ -67,7 +51,7 @@ public class SocialTests
         TestGame.Tap(Button("_buttonGooglePlay"));
         TestGame.Frames(0.5f);
         Assert.Equal(GooglePlayButtonsTrayStates.Open, tray.state);
-        string log = Log(() => TestGame.Tap(Button("_buttonLeaderboards")));
+        string log = TestGame.Log(() => TestGame.Tap(Button("_buttonLeaderboards")));
         Assert.Contains("[PlayGames] leaderboard screen leaderboard_best_score", log);
         Assert.True(Stats.instance.skipNextSessionReset);
         TestGame.Frames(0.5f);
@@ -75,10 +59,10 @@ public class SocialTests
 
         TestGame.Tap(Button("_buttonGooglePlay"));
         TestGame.Frames(0.5f);
-        log = Log(() => TestGame.Tap(Button("_buttonAchievements")));
+        log = TestGame.Log(() => TestGame.Tap(Button("_buttonAchievements")));
         Assert.Contains("[PlayGames] achievements screen", log);
 
-        log = Log(() => TestGame.Tap(Button("_buttonMoreGames")));
+        log = TestGame.Log(() => TestGame.Tap(Button("_buttonMoreGames")));
         Assert.Contains("[NoodleNews] show more games", log);
     }
 }

@@ -25,7 +25,7 @@ public class SplatterTests
         Assert.NotEmpty(made);
         Assert.Contains("createdOn", PlayerPrefs.GetString("Splatters"));
 
-        Restart();
+        TestGame.Restart();
         List<Splatter> loaded = Splatters.instance.splatters;
         Assert.Equal(made.Select(s => (s.x, s.y, s.type)), loaded.Select(s => (s.x, s.y, s.type)));
 
@@ -172,14 +172,4 @@ public class SplatterTests
         }
     }
 
-    /// <summary>The app closes and starts again with the same saved data.</summary>
-    private static void Restart()
-    {
-        string prefs = Environment.GetEnvironmentVariable("PLAYERPREFS_PATH");
-        PlayerPrefs.Save();
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
-        Play.CreateScene();
-        TestGame.Frames(3f);
-    }
 }

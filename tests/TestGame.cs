@@ -123,4 +123,32 @@ public static class TestGame
     {
         get { return Futile.DescribeStages(); }
     }
+
+    /// <summary>The app closes and starts again with the same saved data.</summary>
+    public static void Restart()
+    {
+        string prefs = Environment.GetEnvironmentVariable("PLAYERPREFS_PATH");
+        PlayerPrefs.Save();
+        Reset();
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
+        Play.CreateScene();
+        Frames(3f);
+    }
+
+    /// <summary>What the action writes to the log (Debug.Log and the stand-ins' log lines).</summary>
+    public static string Log(Action action)
+    {
+        System.IO.TextWriter console = Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
 }
