@@ -56,7 +56,10 @@ public class Background : FContainer {
         int backgroundIdx = levelNr % nrOfBackgrounds;
 
         // The outgoing background keeps scrolling until the new one wraps once, hiding the seam
-        // between them.
+        // between them; one still waiting for that from an earlier call goes now.
+        if (this._previousBackground != null) {
+            this._previousBackground.RemoveFromContainer();
+        }
         this._previousBackground = this._currentBackground;
 		this._previousBackgroundStartOffset = this._currentBackgroundStartOffset;
 

@@ -155,9 +155,13 @@ public class Dialog : FContainer {
 
             case DialogAnimations.Instant:
 
-                // Jumps straight to the end; the completion block below then fires Opened or
-                // Closed this same frame.
+                // Jumps straight to the end, back from the off-screen park and with the dim layer
+                // at its end alpha; the completion block below then fires Opened or Closed this
+                // same frame.
                 _progress = 1f;
+                easeProgress = 1f;
+                x = _baseX;
+                y = _baseY;
                 break;
 
             case DialogAnimations.SlideLeft:

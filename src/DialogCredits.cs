@@ -64,8 +64,8 @@ public class DialogCredits : Dialog {
         FLabel versionLabel = new FLabel("Font_Small", version.version);
         versionLabel.scale = 0.7f;
         // Placed against the right and bottom edges of the panel with one spacing inside.
-        versionLabel.x = _dialog.width * 0.5f - versionLabel.textRect.width * 0.5f - Defines.GUI_SPACING;
-        versionLabel.y = -_dialog.height * 0.5f + versionLabel.textRect.height * 0.5f + Defines.GUI_SPACING;
+        versionLabel.x = _dialog.width * 0.5f - versionLabel.textRect.width * versionLabel.scale * 0.5f - Defines.GUI_SPACING;
+        versionLabel.y = -_dialog.height * 0.5f + versionLabel.textRect.height * versionLabel.scale * 0.5f + Defines.GUI_SPACING;
         versionLabel.color = Defines.URL_TEXT_COLOR;
         versionLabel.alpha = 0.25f;
         spacer.AddStaticChild(versionLabel);

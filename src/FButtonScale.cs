@@ -36,11 +36,9 @@ public class FButtonScale : FButton {
     }
     private void HandleUpdateScale() {
         if (_isTouchDown) {
-            // The target is merged from the container's scale, not from the sprite's current
-            // scale.
-            sprite.scale = NMMath.Merge(scale, 0.9f, 5f * UnityEngine.Time.fixedDeltaTime);
+            sprite.scale = NMMath.Merge(sprite.scale, 0.9f, 5f * UnityEngine.Time.fixedDeltaTime);
             if (_sliceSprite != null) {
-                _sliceSprite.scale = NMMath.Merge(scale, 0.9f, 5f * UnityEngine.Time.fixedDeltaTime);
+                _sliceSprite.scale = NMMath.Merge(_sliceSprite.scale, 0.9f, 5f * UnityEngine.Time.fixedDeltaTime);
             }
             if (label != null) {
                 label.scale = sprite.scale;
@@ -52,9 +50,9 @@ public class FButtonScale : FButton {
                 _soundPlayed = true;
             }
         } else {
-            sprite.scale = NMMath.Merge(scale, 1f, 5f * UnityEngine.Time.fixedDeltaTime);
+            sprite.scale = NMMath.Merge(sprite.scale, 1f, 5f * UnityEngine.Time.fixedDeltaTime);
             if (_sliceSprite != null) {
-                _sliceSprite.scale = NMMath.Merge(scale, 1f, 5f * UnityEngine.Time.fixedDeltaTime);
+                _sliceSprite.scale = NMMath.Merge(_sliceSprite.scale, 1f, 5f * UnityEngine.Time.fixedDeltaTime);
             }
             if (label != null) {
                 label.scale = sprite.scale;

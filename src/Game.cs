@@ -401,8 +401,8 @@ public class Game : FContainer
 		case (3): _sc = 3; break;
 		case (4): _sc = 4; break;
 		// Colour mode 5 picks a colour from the splatter position, so a replayed splatter gets the
-		// same colour each run.
-		case (5): _sc = ((int) x + (int) y) % Defines.SPLATTER_COLORS.Length; break;
+		// same colour each run; a negative sum wraps round to a valid index too.
+		case (5): _sc = (((int) x + (int) y) % Defines.SPLATTER_COLORS.Length + Defines.SPLATTER_COLORS.Length) % Defines.SPLATTER_COLORS.Length; break;
 		}
 		
 		splatter.color = Defines.SPLATTER_COLORS[_sc];
@@ -763,7 +763,7 @@ public class Game : FContainer
 					AddPath(path);
 					// Moves the creation point past the whole contraption (twice its range) plus
 					// the spacing, rounded up to a whole cell.
-					_gizmosCreateUpToCell += (int) (path.range * 2) + _contraptionSpacing;
+					_gizmosCreateUpToCell += path.range * 2 + _contraptionSpacing;
 					_gizmosCreateUpToCell = Mathf.Ceil(_gizmosCreateUpToCell);		
 				}
 			}

@@ -92,9 +92,8 @@ public class LoadingPage : Page
         // Written after the reset so a later launch with the same version skips it.
         PlayerPrefs.SetInt(_key_last_version_played, 2);
 
-        // This only overwrites the first-version key when it already exists; when it is absent it
-        // stays absent.
-        if (PlayerPrefs.HasKey(_key_first_version_played))
+        // The first version played is written once, on the first launch, and kept after that.
+        if (!PlayerPrefs.HasKey(_key_first_version_played))
         {
             PlayerPrefs.SetInt(_key_first_version_played, 2);
         }

@@ -10,10 +10,10 @@ public class Rank_States{public const int None=-1;public const int Once=0;public
 public class Medal:FSpacer{public static int[]scoreForRank={250,500,750,1000};public static int[]rankStatesValues={1,100,250};ParticleSystems _particleSystem;FContainer _particleLayerBottom;FContainer _particleLayerTop;FSprite _medalShadow;FSprite _medal;FRadialWipeSprite _medalProgress;int _rank;MedalStates _state;float _progress;float _scaleSource;float _scaleDest;float _delayTime;float _orgX;float _orgY;float _shakeTime;public Medal(int rank,int rankState):base(FSpacerType.Vertical){_rank=rank;string typeString="Medal_";switch(rank){case Ranks.Bronze:typeString+="Bronze";break;case Ranks.Silver:typeString+="Silver";break;case Ranks.Gold:typeString+="Gold";break;case Ranks.Diamond:typeString+="Diamond";break;}
 _particleLayerBottom=new FContainer();AddStaticChild(_particleLayerBottom);_medalShadow=new FSprite(typeString);_medalShadow.color=Color.black;_medalShadow.alpha=0.15f;_medalShadow.x=3;_medalShadow.y=-3;AddStaticChild(_medalShadow);_medal=new FSprite(typeString);AddChild(_medal);if(rankState<0)
 {_medal.color=Color.black;_medal.shader=FShader.SolidColored;}
-// Below Cleared the medal is dimmed and, if some have been collected, a radial wipe shows progress
+// Below Cleared the medal is dimmed (black with no rank state) and, if some have been collected, a radial wipe shows progress
 // toward the Cleared count, e.g. 40 of 100 shows 40%.
 _particleLayerTop=new FContainer();AddChild(_particleLayerTop);UpdatePositions();if(rankState<Rank_States.Cleared)
-{uint collected=Stats.instance.medalsCollected[rank];float perc=(float)collected/(float)rankStatesValues[Rank_States.Cleared];_medal.color=Defines.COLOR_STATS_DARK;if(collected>0&&perc<=1.0f)
+{uint collected=Stats.instance.medalsCollected[rank];float perc=(float)collected/(float)rankStatesValues[Rank_States.Cleared];_medal.color=rankState<0?Color.black:Defines.COLOR_STATS_DARK;if(collected>0&&perc<=1.0f)
 {_medalProgress=new FRadialWipeSprite(typeString,true,0.0f,perc);_medalProgress.x=_medal.x;_medalProgress.y=_medal.y;_medalProgress.alpha=0.6f;AddStaticChild(_medalProgress);FLabel label=new FLabel("Font_Small",String.Format("{0}%",(int)Mathf.Round(perc*100.0f)));label.x=_medal.x;label.y=_medal.y;AddStaticChild(label);}}
 _state=MedalStates.Idle;_progress=0.0f;}
 /// <summary>

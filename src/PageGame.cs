@@ -676,6 +676,10 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 	{
 		Debug.Log("PageGame - Action 3");
 
+		// The shown score may still be counting up; it takes the game's score before that is saved.
+		_score = _game.score;
+		_labelScore.text = _score.ToString("#,##0");
+
 		Stats.instance.gamesPlayed += 1;
 		Stats.instance.scorePrevious = Stats.instance.scoreLast;
 		Stats.instance.scoreLast = (uint)_score;

@@ -165,8 +165,7 @@ public class ScoreMarker : FContainer {
 		if (_passed) {
 			_saturation =  NMMath.Merge(_saturation, _saturationDest, 5f * time);
 			_luminance =  NMMath.Merge(_luminance, _luminanceDest, 5f * time);
-			// Adds the merged value to the current one, so progress jumps instead of easing.
-			_progress += NMMath.Merge(_progress, 1f, 5f * time);
+			_progress = NMMath.Merge(_progress, 1f, 5f * time);
 		} else {
 			// Progress is used as the hue, so the line cycles through colors before it is passed.
 			_progress += MmmFingersMain.time * 2.5f;

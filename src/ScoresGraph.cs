@@ -125,7 +125,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
                     // relative to the bar base.
                     if (medal.y - medal.height * medal.scale * 0.5f < bar.y - bar.height * 0.5f)
                     {
-                        medal.y = bar.y - bar.height + medal.height * medal.scale * 0.5f + Defines.GUI_SPACING;
+                        medal.y = bar.y - bar.height * 0.5f + medal.height * medal.scale * 0.5f + Defines.GUI_SPACING;
                     }
 
                     this.AddChild(medal);

@@ -182,7 +182,7 @@ public class Trail : FSprite {
     public void AddPoint(float x, float y) {
         bool tooClose = false;
         if (_pointCount > 0) {
-            float distance = NMMath.calcDistance(x, y, _points[_pointCount - 1].pos.x, _points[_pointCount - 1].pos.y);
+            float distance = NMMath.calcDistance(x, y - _offsetY, _points[_pointCount - 1].pos.x, _points[_pointCount - 1].pos.y);
             tooClose = distance < _minDistanceSquared;
         }
         if (_pointCount > 0 && (_lastPointAddedTime > 0f || tooClose)) {

@@ -52,6 +52,12 @@ public class AchievementTests
         Assert.Equal(100.0, PlayGamesPlatform.achievementProgress[StoreId(Achievements.Give_Me_A_Hand)]);
         Assert.Contains("FSprite Achievement_Give_Me_A_Hand", TestGame.screen);
         Assert.Contains("\"Achievement unlocked!\"", TestGame.screen);
+
+        // The next message's badge shows at the scale it was queued with.
+        MessageBar.instance.AddMessageToQueue("Header", "Text", "Medal_Store", 0.5f);
+        TestGame.Frames(5f);
+        Assert.Contains("\"Header\"", TestGame.screen);
+        Assert.Equal(0.5f, TestGame.Get<FSprite>(MessageBar.instance, "_badge").scale);
     }
 
     [Fact]

@@ -253,6 +253,18 @@ public class DialogTests
     }
 
     [Fact]
+    public void AnInstantDialogShowsInPlaceOverItsDimLayerOnItsFirstFrame()
+    {
+        TestGame.Start();
+        DialogYesNo dialog = new DialogYesNo("Exit", "Are you sure you want to exit?", "Yes", "No");
+        MmmFingersMain.stageGui.AddChild(dialog);
+        dialog.Show(DialogAnimations.Instant);
+        TestGame.Frames(1f / 60f);
+        Assert.Equal(0f, dialog.x);
+        Assert.Equal(TestGame.Get<float>(dialog, "_darkenAlpha"), TestGame.Get<FNode>(dialog, "_darkener").alpha);
+    }
+
+    [Fact]
     public void BackRunsTheTopEntryOfTheBackStack()
     {
         TestGame.Start();

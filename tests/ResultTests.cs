@@ -59,6 +59,17 @@ public class ResultTests
         TestGame.Frames(3f);
         Assert.False(monster.blinkRecordText);
         Assert.Equal(1f, TestGame.Get<FButtonScale>(TestGame.page, "_buttonShare").scale);
+
+        // A game that ends while the shown score is still counting up saves the game's score.
+        Host.TouchDown(320f, 60f);
+        TestGame.Frames(1f);
+        SetScore(300, 100);
+        Host.TouchUp();
+        TestGame.Frames(0.5f);
+        Assert.Equal(4, TestGame.state);
+        Assert.True(Stats.instance.scoreLast >= 300);
+        Assert.Equal((uint)TestGame.Get<Game>(TestGame.page, "_game").score, Stats.instance.scoreLast);
+        Assert.Equal(Stats.instance.scoreLast.ToString("#,##0"), TestGame.Get<FLabel>(TestGame.page, "_labelScore").text);
     }
 
     [Fact]
@@ -107,12 +118,12 @@ public class ResultTests
     }
 
     /// <summary>
-    /// Sets the running game's score, as if the finger had come that far; the shown score is one
-    /// below, so that the next frame counts it up to the label.
+    /// Sets the running game's score, as if the finger had come that far; the shown score is behind
+    /// it by the given amount (one by default, so that the next frame counts it up to the label).
     /// </summary>
-    internal static void SetScore(int score)
+    internal static void SetScore(int score, int behind = 1)
     {
         typeof(Game).GetField("_score", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TestGame.Get<Game>(TestGame.page, "_game"), (float)score);
-        typeof(PageGame).GetField("_score", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TestGame.page, score - 1);
+        typeof(PageGame).GetField("_score", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TestGame.page, score - behind);
     }
 }

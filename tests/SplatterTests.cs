@@ -97,6 +97,27 @@ public class SplatterTests
             (23f, ScoreMarkerType.Score, texts.GetText("SESSION_RECORD")),
             (25f, ScoreMarkerType.Record, texts.GetText("NEW_RECORD")),
         }, markers);
+
+        // Once passed, a marker's hue eases to 1 and stays there.
+        ScoreMarker passed = TestGame.Get<ObjectPool<ScoreMarker>>(game, "_scoreMarkers").objects.First();
+        for (int i = 0; i < 60; i++)
+        {
+            passed.Update(1f / 60f, 0f, 10000f);
+        }
+        Assert.True(passed.passed);
+        Assert.Equal(1f, TestGame.Get<float>(passed, "_progress"));
+    }
+
+    [Fact]
+    public void ColourModeFiveColoursASplatterFarLeftToo()
+    {
+        TestGame.Start();
+        Settings.instance.splatterColor = 5;
+        Splatters.instance.AddSplatter(-301f, 100f, 0f, 1f, 0.7f, 3);
+        Host.TouchDown(320f, 60f);
+        TestGame.Frames(0.3f);
+        BloodSplatter shown = TestGame.Get<List<BloodSplatter>>(TestGame.Get<Game>(TestGame.page, "_game"), "_activeSplatters").Single();
+        Assert.Contains(shown.color, Defines.SPLATTER_COLORS);
     }
 
     [Fact]

@@ -294,11 +294,10 @@ namespace Noodle {
             [NonSerialized] public bool hasLoadedRemoteScore;
 
             /// <summary>
-            /// Best of local and remote, e.g. local 120 and remote 95 gives 120; passing through
-            /// float can lose precision above about 16 million.
+            /// Best of local and remote, e.g. local 120 and remote 95 gives 120.
             /// </summary>
             public long score {
-                get { return (long)Mathf.Max(localScore, remoteScore); }
+                get { return Math.Max(localScore, remoteScore); }
             }
 
             /// <summary>
