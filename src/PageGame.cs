@@ -99,16 +99,16 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		// next state itself at its end.
 		_stateMachine = new StateMachine(GamePageStates.nrOfStates, GamePageEvents.nrOfEvents);
 
-		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Idle, Action1);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Opening, Action2);
-		_stateMachine.AddEventHandler(GamePageEvents.Game_Over, GamePageStates.Playing, Action3);
-		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Tutorial, Action5);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Closing, Action4);
-		_stateMachine.AddEventHandler(GamePageEvents.Share, GamePageStates.Idle, Action6);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Sharing, Action7);
+		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Idle, StartNewGame);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Opening, StartPlaying);
+		_stateMachine.AddEventHandler(GamePageEvents.Game_Over, GamePageStates.Playing, HandleGameOver);
+		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Tutorial, EndTutorial);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Closing, ReturnToTitle);
+		_stateMachine.AddEventHandler(GamePageEvents.Share, GamePageStates.Idle, StartSharing);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Sharing, EndSharing);
 
 		// The page starts in Closing so that the first HandleUpdate waits for the closed monster
-		// and then fires Done, which runs Action4 and sets up the idle title screen.
+		// and then fires Done, which runs ReturnToTitle and sets up the idle title screen.
 		_stateMachine.state = GamePageStates.Closing;
 
 		AddChild(_gameContainer = new FContainer());
@@ -594,9 +594,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		SetBorderColor(Color.blue, 0.2f);
 	}
 
-	private void Action1()
+	private void StartNewGame()
 	{
-		Debug.Log("PageGame - Action 1");
+		Debug.Log("PageGame - StartNewGame");
 
 		if(inputDisabled)
 			return;
@@ -613,8 +613,8 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 
 		_gameContainer.AddChild(_game);
 		_game.StartGame();
-		// The game is started but paused; Action2 or Action5 unpauses it once the monster has
-		// opened and a finger is down.
+		// The game is started but paused; StartPlaying or EndTutorial unpauses it once the monster
+		// has opened and a finger is down.
 		_game.paused = true;
 		_game.touchPosition = _game.GlobalToLocal(_lastKnownTouchPosition);
 
@@ -643,9 +643,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine.state = GamePageStates.Opening;
 	}
 
-	private void Action2()
+	private void StartPlaying()
 	{
-		Debug.Log("PageGame - Action 2");
+		Debug.Log("PageGame - StartPlaying");
 
 		NoodleBackHandler.PopStack();
 
@@ -672,9 +672,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		}
 	}
 
-	private void Action3()
+	private void HandleGameOver()
 	{
-		Debug.Log("PageGame - Action 3");
+		Debug.Log("PageGame - HandleGameOver");
 
 		// The shown score may still be counting up; it takes the game's score before that is saved.
 		_score = _game.score;
@@ -735,9 +735,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		});
 	}
 
-	private void Action4()
+	private void ReturnToTitle()
 	{
-		Debug.Log("PageGame - Action 4");
+		Debug.Log("PageGame - ReturnToTitle");
 
 		NoodleBackHandler.SetStateWithDelegate(NoodleBackHandler.State.TITLE_SCREEN, ShowExitDialog);
 
@@ -803,9 +803,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine.state = GamePageStates.Idle;
 	}
 
-	private void Action5()
+	private void EndTutorial()
 	{
-		Debug.Log("PageGame - Action 5");
+		Debug.Log("PageGame - EndTutorial");
 
 		SoundPlayer.instance.PlayMusic("Game");
 
@@ -821,9 +821,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine.state = GamePageStates.Playing;
 	}
 
-	private void Action6()
+	private void StartSharing()
 	{
-		Debug.Log("PageGame - Action 6");
+		Debug.Log("PageGame - StartSharing");
 
 		HideButtons();
 
@@ -849,9 +849,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_stateMachine.state = GamePageStates.Sharing;
 	}
 
-	private void Action7()
+	private void EndSharing()
 	{
-		Debug.Log("PageGame - Action 7");
+		Debug.Log("PageGame - EndSharing");
 
 		ShowButtons();
 		_monster.ShowTouchToStartLabel();

@@ -15,7 +15,7 @@ public class StatsTests
         typeof(Stats).GetField("_dailyRecordDay", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stats, day);
     }
 
-    // A game that ended with the score, as PageGame.Action3 records it.
+    // A game that ended with the score, as PageGame.HandleGameOver records it.
     private static void EndGame(Stats stats, uint score)
     {
         stats.gamesPlayed += 1;
