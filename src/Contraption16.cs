@@ -5,7 +5,7 @@ public class Contraption16 : Contraption
 	}
 
 	/// <summary>
-	/// Builds a line carrying three saw-circles spaced a third of a loop apart; only the first gets
+	/// Builds a line carrying three block circles spaced a third of a loop apart; only the first gets
 	/// a random block offset.
 	/// </summary>
 	public override Path InitContraption(ContraptionSet contraptionSet, NMSeededRandom random, float currentDifficulty)
@@ -17,31 +17,31 @@ public class Contraption16 : Contraption
 		path.SetupRotation(MotionTypes.Loop, 0, 0, 0);
 		path.showDots = false;
 
-		var pathSaw = contraptionSet.paths.GetObject();
-		pathSaw.Setup(PathTypes.Circle, 2, 2);
-		pathSaw.SetupMotion(MotionTypes.Loop, 0, random.PlusMin(), 0.35f);
-		pathSaw.SetupRotation(MotionTypes.Loop, 0, 0, 0.25f);
-		path.AddGizmo(pathSaw);
+		var pathCircle = contraptionSet.paths.GetObject();
+		pathCircle.Setup(PathTypes.Circle, 2, 2);
+		pathCircle.SetupMotion(MotionTypes.Loop, 0, random.PlusMin(), 0.35f);
+		pathCircle.SetupRotation(MotionTypes.Loop, 0, 0, 0.25f);
+		path.AddGizmo(pathCircle);
 
-		Contraptions.AddBlock(contraptionSet, pathSaw, random.Float());
+		Contraptions.AddBlock(contraptionSet, pathCircle, random.Float());
 
-		var pathSaw2 = contraptionSet.paths.GetObject();
-		pathSaw2.Setup(PathTypes.Circle, 2, 2);
+		var pathCircle2 = contraptionSet.paths.GetObject();
+		pathCircle2.Setup(PathTypes.Circle, 2, 2);
 		// 0.333 and 0.666 split the loop into thirds, so the three circles stay evenly spaced.
-		pathSaw2.SetupMotion(MotionTypes.Loop, 0.333f, random.PlusMin(), 0.35f);
-		pathSaw2.SetupRotation(MotionTypes.Loop, 0, 0, 0.25f);
-		path.AddGizmo(pathSaw2);
+		pathCircle2.SetupMotion(MotionTypes.Loop, 0.333f, random.PlusMin(), 0.35f);
+		pathCircle2.SetupRotation(MotionTypes.Loop, 0, 0, 0.25f);
+		path.AddGizmo(pathCircle2);
 
-		Contraptions.AddBlock(contraptionSet, pathSaw2, 0f);
+		Contraptions.AddBlock(contraptionSet, pathCircle2, 0f);
 
 
-		var pathSaw3 = contraptionSet.paths.GetObject();
-		pathSaw3.Setup(PathTypes.Circle, 2, 2);
-		pathSaw3.SetupMotion(MotionTypes.Loop, 0.666f, random.PlusMin(), 0.35f);
-		pathSaw3.SetupRotation(MotionTypes.Loop, 0, 0, 0.25f);
-		path.AddGizmo(pathSaw3);
+		var pathCircle3 = contraptionSet.paths.GetObject();
+		pathCircle3.Setup(PathTypes.Circle, 2, 2);
+		pathCircle3.SetupMotion(MotionTypes.Loop, 0.666f, random.PlusMin(), 0.35f);
+		pathCircle3.SetupRotation(MotionTypes.Loop, 0, 0, 0.25f);
+		path.AddGizmo(pathCircle3);
 
-		Contraptions.AddBlock(contraptionSet, pathSaw3, 0f);
+		Contraptions.AddBlock(contraptionSet, pathCircle3, 0f);
 
 		// Fixed rating; currentDifficulty does not change this layout.
 		difficulty = 2;

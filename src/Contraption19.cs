@@ -10,8 +10,8 @@ public class Contraption19 : Contraption
 	/// </summary>
 	void AddBlock(ContraptionSet contraptionSet, Path path, float motionOffset, float rotationDir)
 	{
-		var pathBlock = Contraptions.AddBlock(contraptionSet, path, motionOffset);
-		pathBlock.SetupRotation(MotionTypes.Loop, -rotationDir, 0.4f, 0.125f);
+		var block = Contraptions.AddBlock(contraptionSet, path, motionOffset);
+		block.SetupRotation(MotionTypes.Loop, -rotationDir, 0.4f, 0.125f);
 	}
 
 	/// <summary>

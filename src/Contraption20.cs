@@ -17,8 +17,8 @@ public class Contraption20 : Contraption
 
 		Contraptions.AddSaw(contraptionSet, path, 0.5f);
 
-		// This is a Float, not PlusMin, so it acts as the first blade's motion offset.
-		var direction = random.Float();
+		// The first blade's motion offset.
+		var bladeOffset = random.Float();
 
 		var pathBlade = contraptionSet.paths.GetObject();
 		pathBlade.Setup(PathTypes.Line, 1.1f, 0);
@@ -27,7 +27,7 @@ public class Contraption20 : Contraption
 		pathBlade.showDots = false;
 
 		path.AddGizmo(pathBlade);
-		Contraptions.AddBlade(contraptionSet, pathBlade, direction, MotionTypes.Loop, 0, 0, 0, true);
+		Contraptions.AddBlade(contraptionSet, pathBlade, bladeOffset, MotionTypes.Loop, 0, 0, 0, true);
 
 
 		var pathBlade2 = contraptionSet.paths.GetObject();
@@ -38,9 +38,9 @@ public class Contraption20 : Contraption
 		path.AddGizmo(pathBlade2);
 
 		// Adds 0.25 to 0.75, keeping the second blade at least a quarter loop from the first.
-		direction += random.Range(0.25f, 0.75f);
+		bladeOffset += random.Range(0.25f, 0.75f);
 
-		Contraptions.AddBlade(contraptionSet, pathBlade2, direction, MotionTypes.Loop, 0, 0, 0.5f, true);
+		Contraptions.AddBlade(contraptionSet, pathBlade2, bladeOffset, MotionTypes.Loop, 0, 0, 0.5f, true);
 
 		
 

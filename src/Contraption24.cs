@@ -35,7 +35,7 @@ public class Contraption24 : Contraption
 	public override Path InitContraption(ContraptionSet contraptionSet, NMSeededRandom random, float currentDifficulty)
 	{
 		// Fifty-fifty choice; all four lines lean the same way.
-		var direction = random.Int(100) < 50;
+		var left = random.Int(100) < 50;
 
 		var path = contraptionSet.paths.GetObject();
 		path.Setup(PathTypes.Line, 6.5f, 5);
@@ -43,10 +43,10 @@ public class Contraption24 : Contraption
 		path.showDots = false;
 
 
-		AddLine(contraptionSet, random, path, 0, direction, currentDifficulty);
-		AddLine(contraptionSet, random, path, 0.33f, direction, currentDifficulty);
-		AddLine(contraptionSet, random, path, 0.66f, direction, currentDifficulty);
-		AddLine(contraptionSet, random, path, 0.99f, direction, currentDifficulty);
+		AddLine(contraptionSet, random, path, 0, left, currentDifficulty);
+		AddLine(contraptionSet, random, path, 0.33f, left, currentDifficulty);
+		AddLine(contraptionSet, random, path, 0.66f, left, currentDifficulty);
+		AddLine(contraptionSet, random, path, 0.99f, left, currentDifficulty);
 
 
 		

@@ -25,8 +25,8 @@ public class Contraption25 : Contraption
 
 
 		// Reuses the circle's offset so the block starts in step with the ring.
-		var pathBlock = Contraptions.AddBlock(contraptionSet, path, offset);
-		pathBlock.SetupRotation(MotionTypes.PingPong, 1, 0.2f, 0);
+		var block = Contraptions.AddBlock(contraptionSet, path, offset);
+		block.SetupRotation(MotionTypes.PingPong, 1, 0.2f, 0);
 
 		var count = 5;
 		var step = 1f / count;

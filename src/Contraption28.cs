@@ -33,9 +33,9 @@ public class Contraption28 : Contraption
 
 		path.AddGizmo(path2);
 
-		var pathBlock = Contraptions.AddBlock(contraptionSet, path2, pathOffset);
+		var block = Contraptions.AddBlock(contraptionSet, path2, pathOffset);
 		// The block turns the other way with the same speed, which cancels the arm's rotation.
-		pathBlock.SetupRotation(MotionTypes.Loop, -pathDirection, speed, -pathOffset);
+		block.SetupRotation(MotionTypes.Loop, -pathDirection, speed, -pathOffset);
 
 
 		var path3 = contraptionSet.paths.GetObject();
@@ -46,8 +46,8 @@ public class Contraption28 : Contraption
 
 		path.AddGizmo(path3);
 
-		var pathBlock2 = Contraptions.AddBlock(contraptionSet, path3, pathOffset + 1 / 2f);
-		pathBlock2.SetupRotation(MotionTypes.Loop, -pathDirection, speed, -pathOffset + (1 / 2f));
+		var block2 = Contraptions.AddBlock(contraptionSet, path3, pathOffset + 1 / 2f);
+		block2.SetupRotation(MotionTypes.Loop, -pathDirection, speed, -pathOffset + (1 / 2f));
 
 
 		difficulty = 3;

@@ -18,13 +18,13 @@ public class Contraption32 : Contraption
 		pathLine.SetupMotion(MotionTypes.PingPong, random.Float(), random.PlusMin(), 0.2f);
 		pathLine.SetupRotation(MotionTypes.Loop, 0, 0, 0.25f);
 
-		var pathSaw = contraptionSet.paths.GetObject();
-		pathSaw.Setup(PathTypes.Circle, 4, 0);
+		var pathInnerRing = contraptionSet.paths.GetObject();
+		pathInnerRing.Setup(PathTypes.Circle, 4, 0);
 		var bladeDir = random.PlusMin();
 		var offset = random.Float();
-		pathSaw.SetupMotion(MotionTypes.Loop, offset, bladeDir, 0.3f);
+		pathInnerRing.SetupMotion(MotionTypes.Loop, offset, bladeDir, 0.3f);
 
-		pathLine.AddGizmo(pathSaw);
+		pathLine.AddGizmo(pathInnerRing);
 
 
 		// The saw reuses the inner ring's offset so the two start in step.
@@ -35,7 +35,7 @@ public class Contraption32 : Contraption
 		var step = 1f / count;
 		for (int i = 0; i < count; i++)
 		{
-			Contraptions.AddBlade(contraptionSet, pathSaw, 1 - i * step, MotionTypes.Loop, -bladeDir, 0.3f, i * step + 0.3f - offset, true);
+			Contraptions.AddBlade(contraptionSet, pathInnerRing, 1 - i * step, MotionTypes.Loop, -bladeDir, 0.3f, i * step + 0.3f - offset, true);
 		}
 
 		var pathOpponent = contraptionSet.paths.GetObject();

@@ -62,7 +62,7 @@ public class Game : FContainer
 	private ContraptionSet _contraptionSet;
 
 	private FContainer _splatterLayer;
-	private FContainer _removeScoreMarkerLayer;
+	private FContainer _remoteScoreMarkerLayer;
 	private FContainer _pathLayer;
 	private FContainer _shadowLayer;
 	private FContainer _gizmoLayer;	
@@ -97,7 +97,7 @@ public class Game : FContainer
 	
 	public Game()
 	{
-		_cellsWide = 8;
+		_cellsWide = Defines.CELLS_WIDE;
 		
 		// Scales the whole game so eight cells always span the screen width; the background gets
 		// the same scale so both stay aligned.
@@ -113,14 +113,14 @@ public class Game : FContainer
 		_cellsHigh = (int)((Futile.screen.height * (1.0f/scale)) / Defines.CELL_HEIGHT) + 4;
 		
 		AddChild(_splatterLayer = new FContainer());
-		AddChild(_removeScoreMarkerLayer = new FContainer());
+		AddChild(_remoteScoreMarkerLayer = new FContainer());
 		AddChild(_pathLayer = new FContainer());
 		AddChild(_shadowLayer = new FContainer());
 		AddChild(_gizmoLayer = new FContainer());
 		AddChild(_scoreMarkerLayer = new FContainer());
 		
 		// The pool delegate reads _particleSystem when each marker is created, not now; markers
-		// made after line 125 see the particle system.
+		// made after _particleSystem is set below see it.
 		_scoreMarkers = new ObjectPool<ScoreMarker>(delegate() {return new ScoreMarker(scale, _particleSystem, _scoreMarkerLayer);}, 0);
 		
 		float gameWidth = (_cellsWide * Defines.CELL_WIDTH) * (1.0f / scale);
@@ -217,9 +217,8 @@ public class Game : FContainer
 	
 	private bool CloseScoreMarkerActive(uint score)
 	{
-		// Converts a score to game Y; the long cast keeps large uint scores from wrapping during
-		// the multiply.
-		var gameY = ((long) score) * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);
+		// Converts a score to game Y.
+		var gameY = score * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);
 		foreach (var scoreMarker in _scoreMarkers.objects)
 		{
 			// Treats a marker as a duplicate when another marker sits within one marker height, so
@@ -234,7 +233,7 @@ public class Game : FContainer
 	
 	private void AddScoreMarker(string name, uint score, float fromY, float toY, ScoreMarkerType type)
 	{
-		float gameY = ((long) score) * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);
+		float gameY = score * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);
 		
 		// Scores of 20 or less get no marker, and the half-open range [fromY, toY) stops a marker
 		// from being added twice by neighbouring spawn windows.
@@ -256,7 +255,7 @@ public class Game : FContainer
 			RemoteScoreMarker scoreMarker = _remoteScoreMarkers.GetObject();
 			scoreMarker.Reset(score);
 			scoreMarker.Update(0, _offsetY);
-			_removeScoreMarkerLayer.AddChild(scoreMarker);
+			_remoteScoreMarkerLayer.AddChild(scoreMarker);
 			ScoresAndAchievementsManager.instance.LoadPlayerData(score.playerId);
 		}
 	}
@@ -289,14 +288,14 @@ public class Game : FContainer
 			}
 		}
 						
-		float levelCell = _nextLevelAtCell * Defines.CELL_HEIGHT;
+		float levelY = _nextLevelAtCell * Defines.CELL_HEIGHT;
 		
 		Background.instance.NextBackground(_levelNr, _nextLevelAtCell * Defines.CELL_HEIGHT, _particleSystem, _scoreMarkerLayer);
 		
 		// Create a marker line
 		ScoreMarker scoreMarker = _scoreMarkers.GetObject();
 		// The label is the level number times 100, so level 3 reads "300".
-		scoreMarker.Reset(string.Empty + ((_levelNr * 100).ToString("#,##0")), levelCell, 18f, ScoreMarkerType.Level);
+		scoreMarker.Reset((_levelNr * 100).ToString("#,##0"), levelY, 18f, ScoreMarkerType.Level);
 		scoreMarker.Update(0, _offsetY, _touchPosition.y);
 		_scoreMarkerLayer.AddChild(scoreMarker);
 		
@@ -392,20 +391,20 @@ public class Game : FContainer
 		splatter.alpha = alpha;
 		splatter.type = type;
 		
-		int _sc = 0;
+		int colorIndex = 0;
 		switch (Settings.instance.splatterColor)
 		{
-		case (0): _sc = 0; break;
-		case (1): _sc = 1; break;
-		case (2): _sc = 2; break;
-		case (3): _sc = 3; break;
-		case (4): _sc = 4; break;
+		case (0): colorIndex = 0; break;
+		case (1): colorIndex = 1; break;
+		case (2): colorIndex = 2; break;
+		case (3): colorIndex = 3; break;
+		case (4): colorIndex = 4; break;
 		// Colour mode 5 picks a colour from the splatter position, so a replayed splatter gets the
 		// same colour each run; a negative sum wraps round to a valid index too.
-		case (5): _sc = (((int) x + (int) y) % Defines.SPLATTER_COLORS.Length + Defines.SPLATTER_COLORS.Length) % Defines.SPLATTER_COLORS.Length; break;
+		case (5): colorIndex = (((int) x + (int) y) % Defines.SPLATTER_COLORS.Length + Defines.SPLATTER_COLORS.Length) % Defines.SPLATTER_COLORS.Length; break;
 		}
 		
-		splatter.color = Defines.SPLATTER_COLORS[_sc];
+		splatter.color = Defines.SPLATTER_COLORS[colorIndex];
 		
 		// Positions the splatter against the current scroll before it is shown, so it never
 		// appears for one frame at the wrong place.
@@ -434,8 +433,8 @@ public class Game : FContainer
 		// around it.
 		AddSplatter(touchPosition.x, touchPosition.y + _offsetY, size, NMRandom.Float(360), 0.7f, NMRandom.Int(2) + 3, true);
 		
-		int a = NMRandom.Int(3);
-		for (int i = 0; i < a; i++)
+		int extraSplatters = NMRandom.Int(3);
+		for (int i = 0; i < extraSplatters; i++)
 		{
 			size = NMRandom.Range(0.75f, 1.25f);
 			AddSplatter(touchPosition.x + NMRandom.Range(-40, 40), touchPosition.y + _offsetY + NMRandom.Range(-40, 40), size, NMRandom.Float(360), 0.7f, NMRandom.Int(2) + 1, true);
@@ -556,8 +555,8 @@ public class Game : FContainer
 				case ScoreMarkerType.Score: SoundPlayer.instance.PlaySound("Score_Marker_Hit"); break;
 				case ScoreMarkerType.Level: 
 						// Level marker pitch rises from 1.0 at score 100 to 1.3 at score 1100.
-						float _pitch = NMMath.Lerp(1f, 1.3f, Mathf.Clamp01((score - 100) / 1000f));
-						SoundPlayer.instance.PlaySound("Level_Marker_Hit", _pitch, 1f);
+						float pitch = NMMath.Lerp(1f, 1.3f, Mathf.Clamp01((score - 100) / 1000f));
+						SoundPlayer.instance.PlaySound("Level_Marker_Hit", pitch, 1f);
 						break;
 				case ScoreMarkerType.Record: SoundPlayer.instance.PlaySound("Record_Marker_Hit"); break;
 				}
@@ -643,14 +642,14 @@ public class Game : FContainer
 	{
 		for (int i = 0; i < Splatters.instance.splatters.Count; i++)
 		{
-			Splatter a = Splatters.instance.splatters[i];
+			Splatter savedSplatter = Splatters.instance.splatters[i];
 			
-			if (a.y >= fromY && a.y < toY)
+			if (savedSplatter.y >= fromY && savedSplatter.y < toY)
 			{
 				// Saved splatters beyond the quality cap are skipped, not deferred.
 				if (_activeSplatters.Count < _maxActiveSplatters)
 				{
-					AddSplatter(a.x, a.y, a.size, a.rotation, a.alpha, a.type, false); // false = don't log/write to file again...
+					AddSplatter(savedSplatter.x, savedSplatter.y, savedSplatter.size, savedSplatter.rotation, savedSplatter.alpha, savedSplatter.type, false); // false = don't log/write to file again...
 				}
 			}
 			
@@ -674,21 +673,21 @@ public class Game : FContainer
 		
 		for (int i = _remoteMarkersCreatedUpToFriendIdx; i >= 0; i--)
 		{
-			Score a = ScoresAndAchievementsManager.instance.friendScores[i];
+			Score friendScore = ScoresAndAchievementsManager.instance.friendScores[i];
 			
 			// Only scores above the highest marker made so far are placed, so markers keep rising
 			// and never repeat.
-			if (a.score > _remoteMarkersHighestCreatedScore)
+			if (friendScore.score > _remoteMarkersHighestCreatedScore)
 			{
-				float cell = a.score * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);		
+				float gameY = friendScore.score * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);		
 			
-				if (cell >= fromY)
+				if (gameY >= fromY)
 				{
-					if (cell < toY)
+					if (gameY < toY)
 					{
 						_remoteMarkersCreatedUpToFriendIdx = i - 1;
-						_remoteMarkersHighestCreatedScore = (int)a.score;
-						AddRemoteScoreMarker(a);
+						_remoteMarkersHighestCreatedScore = (int)friendScore.score;
+						AddRemoteScoreMarker(friendScore);
 					}
 					else
 					{
@@ -713,22 +712,22 @@ public class Game : FContainer
 		
 		for (int i = _remoteMarkersCreatedUpToGlobalIdx; i >= 0; i--)
 		{
-			Score a = ScoresAndAchievementsManager.instance.globalScores[i];
+			Score globalScore = ScoresAndAchievementsManager.instance.globalScores[i];
 
 			// Global markers must also clear the last global score plus twice the screen row
 			// count.
-			if (a.score > _remoteMarkersHighestCreatedScore && a.score > _remoteMarkersHighestCreatedGlobalScore)
+			if (globalScore.score > _remoteMarkersHighestCreatedScore && globalScore.score > _remoteMarkersHighestCreatedGlobalScore)
 			{
-				float cell = a.score * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);		
+				float gameY = globalScore.score * Defines.CELL_HEIGHT * (1.0f/Defines.SCORE_PER_CELL);		
 			
-				if (cell >= fromY)
+				if (gameY >= fromY)
 				{
-					if (cell < toY)
+					if (gameY < toY)
 					{
 						_remoteMarkersCreatedUpToGlobalIdx = i - 1;
-						_remoteMarkersHighestCreatedScore = (int)a.score;
-						_remoteMarkersHighestCreatedGlobalScore = (int)(a.score + _cellsHigh * 2); // Keeps clustered global scores from blocking all other markers for a whole session
-						AddRemoteScoreMarker(a);
+						_remoteMarkersHighestCreatedScore = (int)globalScore.score;
+						_remoteMarkersHighestCreatedGlobalScore = (int)(globalScore.score + _cellsHigh * 2); // Keeps clustered global scores from blocking all other markers for a whole session
+						AddRemoteScoreMarker(globalScore);
 					}
 					else
 					{
@@ -745,7 +744,7 @@ public class Game : FContainer
 	
 	private void CreateNewGizmos()
 	{
-		float fromY = _gizmosCreateUpToCell;
+		float fromCell = _gizmosCreateUpToCell;
 		// Contraptions are only made while fewer than 20 cells lie ready ahead of the current
 		// scroll cell.
 		int cell = (int)(_offsetY / Defines.CELL_HEIGHT);
@@ -768,9 +767,9 @@ public class Game : FContainer
 				}
 			}
 			
-			AddSplattersFromList(fromY * Defines.CELL_HEIGHT, _gizmosCreateUpToCell * Defines.CELL_HEIGHT);
-			AddRecordMarkers(fromY * Defines.CELL_HEIGHT, _gizmosCreateUpToCell * Defines.CELL_HEIGHT);
-			AddRemoteScoreMarkers(fromY * Defines.CELL_HEIGHT, _gizmosCreateUpToCell * Defines.CELL_HEIGHT);
+			AddSplattersFromList(fromCell * Defines.CELL_HEIGHT, _gizmosCreateUpToCell * Defines.CELL_HEIGHT);
+			AddRecordMarkers(fromCell * Defines.CELL_HEIGHT, _gizmosCreateUpToCell * Defines.CELL_HEIGHT);
+			AddRemoteScoreMarkers(fromCell * Defines.CELL_HEIGHT, _gizmosCreateUpToCell * Defines.CELL_HEIGHT);
 		}
 		
 		// We don't want new contraptions coming in later than a full level after the screen end
