@@ -48,14 +48,14 @@ public class Dialog : FContainer {
     public override void HandleAddedToStage() {
 
         // Animation runs only while on stage; the handler is removed again when taken off.
-        Futile.instance.SignalUpdate += new Futile.FutileUpdateDelegate(HandleUpdate);
+        Futile.instance.SignalUpdate += HandleUpdate;
         base.HandleAddedToStage();
 
     }
 
     public override void HandleRemovedFromStage() {
 
-        Futile.instance.SignalUpdate -= new Futile.FutileUpdateDelegate(HandleUpdate);
+        Futile.instance.SignalUpdate -= HandleUpdate;
         base.HandleRemovedFromStage();
 
     }
@@ -85,11 +85,11 @@ public class Dialog : FContainer {
                 _darkener = darkenBG;
             }
             else {
-                FSprite c = new FSprite("Blank");
-                c.width = Futile.screen.width * 3;
-                c.height = Futile.screen.height * 5;
-                c.color = _darkenColor;
-                _darkener = c;
+                FSprite darkenSprite = new FSprite("Blank");
+                darkenSprite.width = Futile.screen.width * 3;
+                darkenSprite.height = Futile.screen.height * 5;
+                darkenSprite.color = _darkenColor;
+                _darkener = darkenSprite;
             }
 
             _darkener.alpha = 0;

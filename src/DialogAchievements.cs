@@ -40,16 +40,16 @@ public class AchievementView : FSpacer {
         FTextParams textParams = new FTextParams ();
         textParams.lineHeightOffset = -7f;
 
-        string t = LocalAchievements.instance.GetAchievementText(achievement.achievementId);
+        string description = LocalAchievements.instance.GetAchievementText(achievement.achievementId);
 
         // Hidden rows show no description at all.
         if (hidden) {
-            t = string.Empty;
+            description = string.Empty;
         }
 
         // Text width leaves room for the badge plus three spacings: the left margin, the gap, and
         // the right margin.
-        _text = new FLabelWrap("Font_Small", t, maxWidth - _badge.width - Defines.GUI_SPACING * 3f, textParams);
+        _text = new FLabelWrap("Font_Small", description, maxWidth - _badge.width - Defines.GUI_SPACING * 3f, textParams);
         _text.color = Defines.TEXT_COLOR;
 
         if (achievement.percentageReported < 100f) {
@@ -83,11 +83,11 @@ public class AchievementView : FSpacer {
             _badge.color = Color.black;
             _badge.alpha = 0.25f;
 
-            FLabel l = new FLabel("Font_Small", "?");
-            l.scale = 0.7f;
-            l.x = _badge.x;
-            l.y = _badge.y;
-            AddStaticChild(l);
+            FLabel questionMark = new FLabel("Font_Small", "?");
+            questionMark.scale = 0.7f;
+            questionMark.x = _badge.x;
+            questionMark.y = _badge.y;
+            AddStaticChild(questionMark);
 
         }
         else if (achievement.percentageReported < 100f) {
@@ -96,18 +96,18 @@ public class AchievementView : FSpacer {
             _badge.alpha = 0.25f;
 
             // A 45 percent report becomes 0.45 of the wipe, drawn over the darkened badge.
-            float p = achievement.percentageReported / 100f;
-            _progress = new FRadialWipeSprite(badgeImageName, true, 0, p);
+            float fraction = achievement.percentageReported / 100f;
+            _progress = new FRadialWipeSprite(badgeImageName, true, 0, fraction);
             _progress.alpha = 0.6f;
             _progress.x = _badge.x;
             _progress.y = _badge.y;
             AddStaticChild(_progress);
 
             // Shows the percent rounded to a whole number, e.g. 99.6 shows as 100%.
-            FLabel l = new FLabel("Font_Small", string.Format("{0}%", achievement.percentageReported.ToString("N0")));
-            l.x = _badge.x;
-            l.y = _badge.y;
-            AddStaticChild(l);
+            FLabel percentLabel = new FLabel("Font_Small", string.Format("{0}%", achievement.percentageReported.ToString("N0")));
+            percentLabel.x = _badge.x;
+            percentLabel.y = _badge.y;
+            AddStaticChild(percentLabel);
 
         }
 
@@ -159,7 +159,7 @@ public class DialogAchievements : Dialog, FCapturedTouchableInterface, FSingleTo
         AddChild(spacer);
 
         // The same width is passed to every row so all rows line up.
-        float WIDTH = Futile.screen.width - 8f * Defines.GUI_SPACING;
+        float lineWidth = Futile.screen.width - 8f * Defines.GUI_SPACING;
 
         // Header //
 
@@ -171,32 +171,32 @@ public class DialogAchievements : Dialog, FCapturedTouchableInterface, FSingleTo
         string completion = string.Format(TextManager.GetInstance().GetText("STATS_TRAY_GAME_COMPLETION"), LocalAchievements.instance.CalcCompletion().ToString("N1"));
         FLabel completionText = new FLabel("Font_Small", completion);
         completionText.color = Defines.TEXT_COLOR;
-        Effects.ScaleToFitWidth(completionText, WIDTH);
+        Effects.ScaleToFitWidth(completionText, lineWidth);
         spacer.AddChild(completionText);
 
         // Achievements //
 
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Give_Me_A_Hand);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Bronze_Start);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Silver_Start);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Gold_Start);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Diamond_Start);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Bronze_Medal);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Silver_Medal);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Gold_Medal);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Diamond_Medal);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Hundred_Bites);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Shiny_Dozen);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Gold_Set);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Triple_Diamond);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Straight);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Zen);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Pro);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Master);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Lefty);
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Two_Fifty_K);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Give_Me_A_Hand);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Bronze_Start);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Silver_Start);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Gold_Start);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Diamond_Start);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Bronze_Medal);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Silver_Medal);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Gold_Medal);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Diamond_Medal);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Hundred_Bites);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Shiny_Dozen);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Gold_Set);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Triple_Diamond);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Straight);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Zen);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Pro);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Master);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Lefty);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Two_Fifty_K);
         // The final achievement stays hidden until completion reaches 100.
-        AddAchievementToSpacer(spacer, WIDTH, Achievements.Done, LocalAchievements.instance.CalcCompletion() < 100f);
+        AddAchievementToSpacer(spacer, lineWidth, Achievements.Done, LocalAchievements.instance.CalcCompletion() < 100f);
 
         spacer.UpdatePositions();
 
@@ -210,9 +210,9 @@ public class DialogAchievements : Dialog, FCapturedTouchableInterface, FSingleTo
         // the screen edge plus two spacings.
         if (_dialog.height > Futile.screen.height) {
             _scroller = new RXScroller(0f, Futile.screen.halfHeight - _dialog.height * 0.5f - Defines.GUI_SPACING * 2f, -Futile.screen.halfHeight + _dialog.height * 0.5f + Defines.GUI_SPACING * 2f);
-            float p = _lastScrollPositionAchievements;
-            p = Mathf.Min(p, _scroller.boundsMax);
-            _scroller.SetPos(p);
+            float scrollPosition = _lastScrollPositionAchievements;
+            scrollPosition = Mathf.Min(scrollPosition, _scroller.boundsMax);
+            _scroller.SetPos(scrollPosition);
         }
 
         // Header Bar //

@@ -22,7 +22,7 @@ public class DialogSettings : Dialog {
     private FButton _buttonGDPR;
     private bool GDPRpopup = false;
     private FSpacer _splatterColorSpacer = null;
-    private FButtonScale _buttonPrevPlatterColor = null;
+    private FButtonScale _buttonPrevSplatterColor = null;
     private FLabel _labelSplatterColor = null;
     private FButtonScale _buttonNextSplatterColor = null;
     private FSpacer _qualitySpacer = null;
@@ -109,8 +109,8 @@ public class DialogSettings : Dialog {
 
         _splatterColorSpacer = new FSpacer(FSpacerType.Horizontal);
         _splatterColorSpacer.spacing = Defines.GUI_SPACING;
-        _buttonPrevPlatterColor = Effects.CreateBigButton("Button_Green_Prev", " ");
-        _splatterColorSpacer.AddChild(_buttonPrevPlatterColor);
+        _buttonPrevSplatterColor = Effects.CreateBigButton("Button_Green_Prev", " ");
+        _splatterColorSpacer.AddChild(_buttonPrevSplatterColor);
         _labelSplatterColor = new FLabel("Font", String.Empty);
         _labelSplatterColor.color = Defines.TEXT_COLOR;
         _splatterColorSpacer.AddChild(_labelSplatterColor);
@@ -229,7 +229,7 @@ public class DialogSettings : Dialog {
         if (_buttonReset != null) {
             _buttonReset.SignalRelease += HandleButtonRelease;
         }
-        _buttonPrevPlatterColor.SignalRelease += HandleButtonRelease;
+        _buttonPrevSplatterColor.SignalRelease += HandleButtonRelease;
         _buttonNextSplatterColor.SignalRelease += HandleButtonRelease;
         if (_buttonPrevQuality != null) {
             _buttonPrevQuality.SignalRelease += HandleButtonRelease;
@@ -268,7 +268,7 @@ public class DialogSettings : Dialog {
         if (_buttonReset != null) {
             _buttonReset.SignalRelease -= HandleButtonRelease;
         }
-        _buttonPrevPlatterColor.SignalRelease -= HandleButtonRelease;
+        _buttonPrevSplatterColor.SignalRelease -= HandleButtonRelease;
         _buttonNextSplatterColor.SignalRelease -= HandleButtonRelease;
         if (_buttonPrevQuality != null) {
             _buttonPrevQuality.SignalRelease -= HandleButtonRelease;
@@ -360,7 +360,7 @@ public class DialogSettings : Dialog {
             Settings.instance.splatterColor = RXMath.Mod(Settings.instance.splatterColor + 1, 6);
             Settings.instance.Save();
             UpdateSplatterColor();
-        } else if (button == _buttonPrevPlatterColor) {
+        } else if (button == _buttonPrevSplatterColor) {
             Settings.instance.splatterColor = RXMath.Mod(Settings.instance.splatterColor - 1, 6);
             Settings.instance.Save();
             UpdateSplatterColor();

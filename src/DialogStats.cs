@@ -40,15 +40,15 @@ public class DialogStats : Dialog {
         medalSpacer.autoUpdate = false;
         bool needBannerSpacer = false;
         // There are four medals, with indices 0 to 3, matching the entries in medalsCollected.
-        for (int i = 0; i < 4; i++) {
-            int lockedOrUnlocked = Stats.instance.DetermineRankState(i);
-            Medal medal = new Medal(i, lockedOrUnlocked);
-            uint banners = Stats.instance.medalsCollected[i];
-            if (banners > 0) {
-                medal.AddBanner(banners, lockedOrUnlocked);
+        for (int i = 0; i < Ranks.NrOfRanks; i++) {
+            int rankState = Stats.instance.DetermineRankState(i);
+            Medal medal = new Medal(i, rankState);
+            uint collected = Stats.instance.medalsCollected[i];
+            if (collected > 0) {
+                medal.AddBanner(collected, rankState);
                 needBannerSpacer = true;
             }
-            if (banners >= Medal.rankStatesValues[(int)Rank_States.Cleared]) {
+            if (collected >= Medal.rankStatesValues[Rank_States.Cleared]) {
                 medal.Sparkle();
             }
             medalSpacer.AddChild(medal);

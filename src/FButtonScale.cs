@@ -8,7 +8,7 @@ public class FButtonScale : FButton {
     private float _innerPaddingWhenScaled;
     public FButtonScale(string upElementName, float innerPaddingWhenScaled = 10f) : base(upElementName) {
         _innerPaddingWhenScaled = innerPaddingWhenScaled;
-        ListenForUpdate(new Futile.FutileUpdateDelegate(HandleUpdateScale));
+        ListenForUpdate(HandleUpdateScale);
     }
     private void UpdateSprite() {
         // The background is replaced by a wider slice sprite only when the label plus padding on

@@ -13,7 +13,7 @@ _particleLayerBottom=new FContainer();AddStaticChild(_particleLayerBottom);_meda
 // Below Cleared the medal is dimmed (black with no rank state) and, if some have been collected, a
 // radial wipe shows progress toward the Cleared count, e.g. 40 of 100 shows 40%.
 _particleLayerTop=new FContainer();AddChild(_particleLayerTop);UpdatePositions();if(rankState<Rank_States.Cleared)
-{uint collected=Stats.instance.medalsCollected[rank];float perc=(float)collected/(float)rankStatesValues[Rank_States.Cleared];_medal.color=rankState<0?Color.black:Defines.COLOR_STATS_DARK;if(collected>0&&perc<=1.0f)
+{uint collected=Stats.instance.medalsCollected[rank];float perc=(float)collected/rankStatesValues[Rank_States.Cleared];_medal.color=rankState<0?Color.black:Defines.COLOR_STATS_DARK;if(collected>0&&perc<=1.0f)
 {_medalProgress=new FRadialWipeSprite(typeString,true,0.0f,perc);_medalProgress.x=_medal.x;_medalProgress.y=_medal.y;_medalProgress.alpha=0.6f;AddStaticChild(_medalProgress);FLabel label=new FLabel("Font_Small",String.Format("{0}%",(int)Mathf.Round(perc*100.0f)));label.x=_medal.x;label.y=_medal.y;AddStaticChild(label);}}
 _state=MedalStates.Idle;_progress=0.0f;}
 /// <summary>
@@ -22,7 +22,7 @@ _state=MedalStates.Idle;_progress=0.0f;}
 public void AddBanner(uint collected,int rankState){string typeString="Medal_Banner";switch(rankState){case Rank_States.None:case Rank_States.Once:break;case Rank_States.Cleared:typeString="Medal_Banner_Cleared";break;case Rank_States.Complete:typeString="Medal_Banner_Complete";break;}
 // The count is capped at 999 so it fits the banner; it and the banner are moved to the back,
 // banner last, so the banner ends up beneath the count.
-FSprite banner=new FSprite(typeString);banner.x=banner.width*0.15f;banner.y=-banner.height*0.5f;AddStaticChild(banner);collected=(uint)(collected>999?999:collected);FLabel count=new FLabel("Font",collected.ToString("#,##0"));count.alpha=0.8f;count.scale=0.7f;count.x=banner.x-2;count.y=banner.y-7;count.rotation=73.0f;AddStaticChild(count);count.MoveToBack();banner.MoveToBack();}
+FSprite banner=new FSprite(typeString);banner.x=banner.width*0.15f;banner.y=-banner.height*0.5f;AddStaticChild(banner);collected=collected>999?999:collected;FLabel count=new FLabel("Font",collected.ToString("#,##0"));count.alpha=0.8f;count.scale=0.7f;count.x=banner.x-2;count.y=banner.y-7;count.rotation=73.0f;AddStaticChild(count);count.MoveToBack();banner.MoveToBack();}
 /// <summary>
 /// The medal starts at three times its scale and fully transparent, then drops to its current scale
 /// after the delay.

@@ -34,18 +34,18 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 
         // recentScoreIdx is used as the number of bars; zero scores get one placeholder slot
         // scaled to 500.
-        int _recentScoreCount = Stats.instance.recentScoreIdx;
+        int barCount = Stats.instance.recentScoreIdx;
 
         for (int i = 0; i < Stats.instance.recentScores.Length; ++i)
         {
-            if ((float)Stats.instance.recentScores[i] > highestScore)
+            if (Stats.instance.recentScores[i] > highestScore)
             {
-                highestScore = (float)Stats.instance.recentScores[i];
+                highestScore = Stats.instance.recentScores[i];
             }
 
             if (Stats.instance.recentScores[i] > 0)
             {
-                averageScore += (float)Stats.instance.recentScores[i];
+                averageScore += Stats.instance.recentScores[i];
                 averageCount += 1;
             }
         }
@@ -53,35 +53,35 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
         // With no positive scores averageCount is 0, so the float division yields NaN.
         averageScore /= averageCount;
 
-        if (_recentScoreCount == 0)
+        if (barCount == 0)
         {
-            _recentScoreCount = 1;
+            barCount = 1;
             highestScore = 500;
             averageScore = 500;
         }
         
         // Bar width is floored so the graph width is shrunk to a whole multiple; e.g. width 301
         // with 4 scores gives bars of 75 and a width of 300.
-        this._barWidth = Mathf.Floor(this.width / _recentScoreCount);
-        this.width = this._barWidth * _recentScoreCount;
+        this._barWidth = Mathf.Floor(this.width / barCount);
+        this.width = this._barWidth * barCount;
 
-        float _xLeft = -this.width * 0.5f;
-        float _yBottom = -this.height * 0.5f;
+        float xLeft = -this.width * 0.5f;
+        float yBottom = -this.height * 0.5f;
 
         // The top is rounded up to a multiple of 250: a best of 620 gives 3 bands and a top of
         // 750.
-        int _lineCount = (int)Mathf.Ceil(highestScore / 250);
-        highestScore = 250 * _lineCount;
+        int bandCount = (int)Mathf.Ceil(highestScore / 250);
+        highestScore = 250 * bandCount;
 
-        float _lineHeight = this.height / _lineCount;
+        float bandHeight = this.height / bandCount;
 
-        for (int i = 0; i < _lineCount; ++i)
+        for (int i = 0; i < bandCount; ++i)
         {
             FSprite bar = new FSprite("Blank");
             bar.width = this.width;
-            bar.height = _lineHeight;
+            bar.height = bandHeight;
             bar.x = 0;
-            bar.y = _yBottom + (i * _lineHeight) + (_lineHeight * 0.5f);
+            bar.y = yBottom + (i * bandHeight) + (bandHeight * 0.5f);
             bar.color = Color.black;
             bar.alpha = (i % 2 == 0) ? 0.1f : 0.15f;
             this.AddChild(bar);
@@ -99,7 +99,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
                     break;
                 }
 
-                float scoreHeight = (float)score / highestScore;
+                float scoreHeight = score / highestScore;
                 
                 FSprite bar = new FSprite("Blank");
                 bar.color = Defines.COLOR_STATS_DARK;
@@ -107,8 +107,8 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
                 // The 2-unit insets on each side and 4 in height leave gaps between bars and above
                 // the axis.
                 bar.height = this.height * scoreHeight - 4;
-                bar.x = _xLeft + (i * this._barWidth) + (this._barWidth * 0.5f) + 1;
-                bar.y = _yBottom + bar.height * 0.5f + 2;
+                bar.x = xLeft + (i * this._barWidth) + (this._barWidth * 0.5f) + 1;
+                bar.y = yBottom + bar.height * 0.5f + 2;
                 this.AddChild(bar);
                 this._bars.Add(bar);
                 
@@ -116,7 +116,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 
                 if (rank >= 0)
                 {
-                    Medal medal = new Medal(rank, 1);
+                    Medal medal = new Medal(rank, Rank_States.Cleared);
                     this.ScaleMedalToBar(bar, medal);
                     medal.x = bar.x;
                     medal.y = bar.y + bar.height * 0.5f - medal.height * medal.scale * 0.5f - Defines.GUI_SPACING;
@@ -149,12 +149,12 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
         this.AddChild(verticalLine);
         
         // The label shows the rounded-up top value, not the real highest score.
-        FLabel label = new FLabel("Font_Small", string.Empty + highestScore.ToString("#,##0"));
+        FLabel label = new FLabel("Font_Small", highestScore.ToString("#,##0"));
         label.color = Defines.TEXT_COLOR;
         label.scale = 0.5f;
         label.anchorX = 0;
         label.anchorY = 1;
-        label.x = _xLeft + Defines.GUI_SPACING;
+        label.x = xLeft + Defines.GUI_SPACING;
         label.y = this.height * 0.5f;
         this.AddChild(label);
 

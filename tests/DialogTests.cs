@@ -47,8 +47,8 @@ public class DialogTests
         TapIn(settings, "_buttonSoundFx");
         TapIn(settings, "_buttonVibration");
         TapIn(settings, "_buttonNextSplatterColor");
-        TapIn(settings, "_buttonPrevPlatterColor");
-        TapIn(settings, "_buttonPrevPlatterColor");
+        TapIn(settings, "_buttonPrevSplatterColor");
+        TapIn(settings, "_buttonPrevSplatterColor");
         TapIn(settings, "_buttonNextQuality");
 
         Assert.False(AudioController.musicEnabled);
