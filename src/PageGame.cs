@@ -117,7 +117,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		_game = new Game();
 
 		_labelScore = new FLabel("Font_Big", "0");
-		_labelScore.color = NMMath.GetColorFromHex(0x353D1C);
+		_labelScore.color = Defines.TEXT_COLOR;
 		_labelScore.anchorY = 1.0f;
 		_labelScore.x = 0.0f;
 		_labelScore.y = Futile.screen.halfHeight-Defines.GUI_SPACING;
@@ -1183,7 +1183,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			// A position below -screen width/height is the marker set when play starts, meaning no
 			// finger has been seen since; only a real earlier position is compared, so the first
 			// touch never counts as a jump.
-			if (((_lastKnownTouchPosition.x > -Futile.screen.width)) && ((_lastKnownTouchPosition.y > -Futile.screen.height)))
+			if ((_lastKnownTouchPosition.x > -Futile.screen.width) && (_lastKnownTouchPosition.y > -Futile.screen.height))
 			{
 				float distanceSquared = NMMath.calcSquaredDistance(_lastKnownTouchPosition.x, _lastKnownTouchPosition.y, touch.position.x, touch.position.y);
 				// A new touch landing more than 20 pixels (400 squared) from where the finger was

@@ -27,7 +27,7 @@ public class RemoteScoreMarker : FContainer {
 		_background = new FSliceSprite("Profile_Border", 200, 200, 20, 20, 20, 20);
 		AddChild(_background);
 		_labelName = new FLabel("Font", "TEMP");
-		_labelName.color = NMMath.GetColorFromHex(0x353D1C);
+		_labelName.color = Defines.TEXT_COLOR;
 		AddChild(_labelName);
 	}
 	
@@ -35,13 +35,13 @@ public class RemoteScoreMarker : FContainer {
 	
 	public void Reset(Score score) {
 		// Picks one of two splatter sprites with roughly even odds.
-		_splatter.SetElementByName(NMRandom.PlusMin() < 0d ? "Splatter3" : "Splatter4");
+		_splatter.SetElementByName(NMRandom.PlusMin() < 0 ? "Splatter3" : "Splatter4");
 		
 		_playerId = score.playerId;
 		alpha = 1f;
 
 		// Continue with alias if no profile photo.
-		bool a = false;
+		bool showAlias = false;
 		if (ScoresAndAchievementsManager.instance.profilePhotosSupported) {
 			_checkForProfilePhoto = true;
 			UnityEngine.Texture tex = ScoresAndAchievementsManager.instance.GetProfilePhotoTexture(score.playerId);
@@ -50,14 +50,14 @@ public class RemoteScoreMarker : FContainer {
 			if (tex != null || AdditionalTexturesManager.instance.Contains(score.playerId)) {
 				SwitchToProfilePhoto();
 			} else {
-				a = true;
+				showAlias = true;
 			}
 		} else {
-			a = true;
+			showAlias = true;
 			_checkForProfilePhoto = false;
 		}
 		
-		if (a) {
+		if (showAlias) {
 			// Check for renderable name. Hide if not, otherwise show name.
 			if (NMUtils.HasPrintableCharacters(Futile.atlasManager.GetFontWithName("Font"), score.alias)) {
 				if (_photo != null) {
@@ -94,31 +94,31 @@ public class RemoteScoreMarker : FContainer {
 			x = _gameWidth * 0.5f - _labelName.textRect.width * 0.5f - Defines.GUI_SPACING;
 		}
 		rotation = NMRandom.Range(-10, 10);
-		int c = 0;
+		int colorIndex = 0;
 		switch (Settings.instance.splatterColor) {
 		case 0:
-			c = 0;
+			colorIndex = 0;
 			break;
 		case 1:
-			c = 1;
+			colorIndex = 1;
 			break;
 		case 2:
-			c = 2;
+			colorIndex = 2;
 			break;
 		case 3:
-			c = 3;
+			colorIndex = 3;
 			break;
 		case 4:
-			c = 4;
+			colorIndex = 4;
 			break;
 		case 5:
 			// Uses the marker position for color, which varies between markers; y is whatever the
 			// last Update left.
-			c = (int) x + (int) y;
+			colorIndex = (int) x + (int) y;
 			break;
 		}
 		// Mod keeps any case, including negative sums from case 5, inside the color table.
-		_splatter.color = Defines.SPLATTER_COLORS[RXMath.Mod(c, Defines.SPLATTER_COLORS.Length)];
+		_splatter.color = Defines.SPLATTER_COLORS[RXMath.Mod(colorIndex, Defines.SPLATTER_COLORS.Length)];
 	}
 	
 	// --------------------------------------------------------------------------------------------

@@ -89,11 +89,11 @@ public class ScoreMarker : FContainer {
 		
 		// Score and Record markers use the small font and other types the big font; the unused
 		// label is hidden by alpha 0, not removed.
-		FLabelShadow l = _labelBig;
+		FLabelShadow visibleLabel = _labelBig;
 		_labelBig.alpha = 1f;
 		_labelSmall.alpha = 0f;
 		if (_type == ScoreMarkerType.Score || _type == ScoreMarkerType.Record) {
-			l = _labelSmall;
+			visibleLabel = _labelSmall;
 			_labelBig.alpha = 0f;
 			_labelSmall.alpha = 1f;
 		}
@@ -102,14 +102,14 @@ public class ScoreMarker : FContainer {
 		_lineLeft.height = lineHeight;
 		// The lines start just outside the label's edges, with the left line anchored at its right
 		// end so it extends leftward.
-		_lineLeft.x = -l.textRect.width * 0.5f - Defines.GUI_SPACING;
+		_lineLeft.x = -visibleLabel.textRect.width * 0.5f - Defines.GUI_SPACING;
 		_lineLeftShadow.height = _lineLeft.height;
 		_lineLeftShadow.x = _lineLeft.x + 2f;
 		_lineLeftShadow.y = _lineLeft.y - 2f;
 		
 		_lineRight.height = lineHeight;
 		_lineRightShadow.height = _lineRight.height;
-		_lineRight.x = l.textRect.width * 0.5f + Defines.GUI_SPACING;
+		_lineRight.x = visibleLabel.textRect.width * 0.5f + Defines.GUI_SPACING;
 		_lineRightShadow.x = _lineRight.x + 2f;
 		_lineRightShadow.y = _lineRight.y - 2f;
 		

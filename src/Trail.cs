@@ -17,7 +17,7 @@ public class Trail : FSprite {
     private float _offsetY;
     private float _shiftY;
     private float _baseAlpha;
-    private float _minDistanceSquared = 4f;
+    private float _minDistance = 4f;
     public Trail(string elementName, int length, UnityEngine.Vector2 startPos, float baseAlpha = 1f) : base(elementName) {
         _length = length;
         _points = new TrailElement[length];
@@ -183,7 +183,7 @@ public class Trail : FSprite {
         bool tooClose = false;
         if (_pointCount > 0) {
             float distance = NMMath.calcDistance(x, y - _offsetY, _points[_pointCount - 1].pos.x, _points[_pointCount - 1].pos.y);
-            tooClose = distance < _minDistanceSquared;
+            tooClose = distance < _minDistance;
         }
         if (_pointCount > 0 && (_lastPointAddedTime > 0f || tooClose)) {
             _points[_pointCount - 1].pos.x = x;

@@ -23,7 +23,7 @@ public class TutorialHand : FContainer {
     private FSprite[] _handTouches;
     private float _handTouchesProgress;
     private float _touchAlpha;
-    private TutorialHand.TutorialHandStates _state;
+    private TutorialHandStates _state;
     public TutorialHand(float pointAtX, float pointAtY) {
         _shadowDist = 15f;
         _shadow = new FSprite("Hand_Shadow");
@@ -49,7 +49,7 @@ public class TutorialHand : FContainer {
         _endX = pointAtX;
         _endY = pointAtY;
         Reset();
-        ListenForUpdate(new Futile.FutileUpdateDelegate(Update));
+        ListenForUpdate(Update);
     }
     public void Reset() {
         _shadowDist = 15f;
@@ -59,7 +59,7 @@ public class TutorialHand : FContainer {
         _hand.y = _shadowDist;
         x = _startX;
         y = _startY;
-        _state = TutorialHand.TutorialHandStates.Waiting;
+        _state = TutorialHandStates.Waiting;
         _progress = 0f;
         alpha = 0f;
         _touchAlpha = 0f;
@@ -67,7 +67,7 @@ public class TutorialHand : FContainer {
     }
     public void Show() {
         alpha = 1f;
-        _state = TutorialHand.TutorialHandStates.Delay;
+        _state = TutorialHandStates.Delay;
     }
     private void UpdateTouches() {
         _handTouchesProgress += MmmFingersMain.time * 0.5f;
@@ -101,26 +101,26 @@ public class TutorialHand : FContainer {
     }
     public void Update() {
         switch (_state) {
-        case TutorialHand.TutorialHandStates.Waiting:
+        case TutorialHandStates.Waiting:
             break;
-        case TutorialHand.TutorialHandStates.Delay:
+        case TutorialHandStates.Delay:
             _progress += MmmFingersMain.time * 2f;
             // The delay lasts 0.5 time units, Appearing lasts 1, and Dropping lasts 0.2.
             if (_progress >= 1f) {
-                _state = TutorialHand.TutorialHandStates.Appearing;
+                _state = TutorialHandStates.Appearing;
                 _progress = 0f;
             }
             break;
-        case TutorialHand.TutorialHandStates.Appearing:
+        case TutorialHandStates.Appearing:
             _progress += MmmFingersMain.time * 1f;
             x = NMMath.Lerp_ease(_startX, _endX, _progress, EaseMethods.easeMethodOutElastic);
             y = NMMath.Lerp_ease(_startY, _endY, _progress, EaseMethods.easeMethodOutElastic);
             if (_progress >= 1f) {
-                _state = TutorialHand.TutorialHandStates.Dropping;
+                _state = TutorialHandStates.Dropping;
                 _progress = 0f;
             }
             break;
-        case TutorialHand.TutorialHandStates.Dropping:
+        case TutorialHandStates.Dropping:
             _progress += MmmFingersMain.time * 5f;
             // The shadow gap closes from 15 to 3 as the touch rings fade in, to suggest the finger
             // pressing down.
@@ -129,11 +129,11 @@ public class TutorialHand : FContainer {
             _hand.x = -_shadowDist;
             _hand.y = _shadowDist;
             if (_progress >= 1f) {
-                _state = TutorialHand.TutorialHandStates.Idle;
+                _state = TutorialHandStates.Idle;
                 _progress = 0f;
             }
             break;
-        case TutorialHand.TutorialHandStates.Idle:
+        case TutorialHandStates.Idle:
             _progress += MmmFingersMain.time * 2f;
             // Idle sway is 40 wide and 25 high, with y at half the x frequency.
             x = _endX + UnityEngine.Mathf.Sin(_progress) * 40f;
