@@ -109,11 +109,9 @@ public class LoadingPage : Page
     {
         this.LoadResources();
         
-        MessageBar messageBar = MessageBar.instance;
-		
         // The message bar is put in the transition container here, after resources and fonts are
         // loaded.
-        MmmFingersMain.stageTransition.AddChild(messageBar);
+        MmmFingersMain.stageTransition.AddChild(MessageBar.instance);
 		
         MmmFingersMain.instance.GoToPage(PageTypes.GamePage);
     }

@@ -190,7 +190,7 @@ public class Stats
     /// </summary>
     public void UpdateAverage()
     {
-        this.scoreAverage += ((float)this.scoreLast - this.scoreAverage) / this.gamesPlayed;
+        this.scoreAverage += (this.scoreLast - this.scoreAverage) / this.gamesPlayed;
     }
 
     public void UpdateRecords()

@@ -120,7 +120,7 @@ namespace Noodle {
         /// against an empty id.
         /// </summary>
         public void ReportScore(long score, string leaderboardIdentifier, System.Action<bool> callback = null) {
-            string storeSpecificLeaderboardID = NoodleSingleton<NoodleSocial>.Instance.GetStoreSpecificLeaderboardID(leaderboardIdentifier);
+            string storeSpecificLeaderboardID = NoodleSocial.Instance.GetStoreSpecificLeaderboardID(leaderboardIdentifier);
             m_impl.ReportScore(score, storeSpecificLeaderboardID, callback);
         }
 
@@ -145,12 +145,12 @@ namespace Noodle {
         }
 
         public void UnlockAchievement(string achievementIdentifier, System.Action<bool> callback = null) {
-            string storeSpecificAchievementID = NoodleSingleton<NoodleSocial>.Instance.GetStoreSpecificAchievementID(achievementIdentifier);
+            string storeSpecificAchievementID = NoodleSocial.Instance.GetStoreSpecificAchievementID(achievementIdentifier);
             m_impl.UnlockAchievement(storeSpecificAchievementID, callback);
         }
 
         public void UnlockAchievementIncrement(string achievementIdentifier, double increment, System.Action<bool> callback = null) {
-            string storeSpecificAchievementID = NoodleSingleton<NoodleSocial>.Instance.GetStoreSpecificAchievementID(achievementIdentifier);
+            string storeSpecificAchievementID = NoodleSocial.Instance.GetStoreSpecificAchievementID(achievementIdentifier);
             m_impl.UnlockAchievementIncrement(storeSpecificAchievementID, increment, callback);
         }
 
@@ -228,9 +228,9 @@ namespace Noodle {
         }
 
         string GetStoreSpecificAchievementID(string localId) {
-            NoodleAchievement leaderboard = GetAchievementWithLocalId(localId);
+            NoodleAchievement achievement = GetAchievementWithLocalId(localId);
 
-            return (leaderboard != null) ? leaderboard.googleIdentifier : string.Empty;
+            return (achievement != null) ? achievement.googleIdentifier : string.Empty;
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace Noodle {
 
             public virtual void GetGlobalLeaderboardRank(string leaderboardIdentifier, Action<int> callback = null) {
                 if (IsSignedIn()) {
-                    string storeSpecificLeaderboardID = NoodleSingleton<NoodleSocial>.Instance.GetStoreSpecificLeaderboardID(leaderboardIdentifier);
+                    string storeSpecificLeaderboardID = NoodleSocial.Instance.GetStoreSpecificLeaderboardID(leaderboardIdentifier);
                     ILeaderboard lb = Social.CreateLeaderboard();
                     lb.id = storeSpecificLeaderboardID;
                     lb.LoadScores((bool success) => {
@@ -396,7 +396,7 @@ namespace Noodle {
 
             public virtual void GetNumEntriesInLeaderboard(string leaderboardIdentifier, Action<int> callback = null) {
                 if (IsSignedIn()) {
-                    string storeSpecificLeaderboardID = NoodleSingleton<NoodleSocial>.Instance.GetStoreSpecificLeaderboardID(leaderboardIdentifier);
+                    string storeSpecificLeaderboardID = NoodleSocial.Instance.GetStoreSpecificLeaderboardID(leaderboardIdentifier);
                     ILeaderboard lb = Social.CreateLeaderboard();
                     lb.id = storeSpecificLeaderboardID;
                     lb.LoadScores((bool success) => {

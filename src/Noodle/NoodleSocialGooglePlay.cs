@@ -5,7 +5,7 @@ namespace Noodle {
     using GooglePlayGames;
     using GooglePlayGames.BasicApi;
 
-    public class NoodleSocialGooglePlay : Noodle.NoodleSocial.NoodleSocialBaseImplementation {
+    public class NoodleSocialGooglePlay : NoodleSocial.NoodleSocialBaseImplementation {
         bool m_IsInitialized = false;
         bool m_WasAuthenticated = false;
 
@@ -32,7 +32,7 @@ namespace Noodle {
             // Skipped once the player has signed out, so the game never prompts someone who opted
             // out.
             if (ShouldAutoSignIn()) {
-                NoodleSingleton<NoodleSocial>.Instance.Authenticate(AuthCallbackChangeAutoSignIn);    // this basically doesn't let the game access social networks before it has been verified. probably a useful...
+                NoodleSocial.Instance.Authenticate(AuthCallbackChangeAutoSignIn);    // this basically doesn't let the game access social networks before it has been verified. probably a useful...
             }
 
             // Removing first keeps a single subscription if this runs again.
@@ -134,9 +134,7 @@ namespace Noodle {
         /// Missing key counts as enabled, so a fresh install tries to sign in.
         /// </summary>
         bool ShouldAutoSignIn() {
-            bool ret = PlayerPrefs.GetInt(m_ignoreGoogleAutoSignInKey, 0) == 0;
-
-            return ret;
+            return PlayerPrefs.GetInt(m_ignoreGoogleAutoSignInKey, 0) == 0;
         }
         #endregion
 

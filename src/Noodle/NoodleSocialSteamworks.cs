@@ -2,6 +2,6 @@ namespace Noodle {
     /// <summary>
     /// Adds nothing, so it behaves exactly as the base implementation.
     /// </summary>
-    public class NoodleSocialSteamworks : Noodle.NoodleSocial.NoodleSocialBaseImplementation {
+    public class NoodleSocialSteamworks : NoodleSocial.NoodleSocialBaseImplementation {
     }
 }
