@@ -29,7 +29,7 @@ public class GameOverTests
         Assert.Equal(1, PlayerPrefs.GetInt("Stats_GameOverBitten"));
         Assert.Equal(0, PlayerPrefs.GetInt("Stats_GameOverReleased"));
         Assert.True(Stats.instance.scoreLast > 0);
-        Assert.Contains((long)Stats.instance.scoreLast, GooglePlayGames.PlayGamesPlatform.scores.Values);
+        Assert.Contains(Stats.instance.scoreLast, GooglePlayGames.PlayGamesPlatform.scores.Values);
 
         // Vibration off: the next hit does not vibrate.
         Settings.instance.vibrationOn = false;

@@ -12,10 +12,10 @@ public static class AudioController
     /// <summary>Names of the sounds and music played, in order.</summary>
     public static readonly List<string> played = new List<string>();
 
-    public static void EnableMusic(bool b)
+    public static void EnableMusic(bool enabled)
     {
-        musicEnabled = b;
-        Debug.Log("[Audio] Music " + (b ? "on" : "off"));
+        musicEnabled = enabled;
+        Debug.Log("[Audio] Music " + (enabled ? "on" : "off"));
     }
 
     public static void Play(string name)

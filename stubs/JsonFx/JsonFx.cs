@@ -133,7 +133,7 @@ namespace JsonFx.Json
                     return d;
                 case JsonValueKind.Array:
                     List<object> l = new List<object>();
-                    foreach (JsonElement i in e.EnumerateArray()) l.Add(Plain(i));
+                    foreach (JsonElement item in e.EnumerateArray()) l.Add(Plain(item));
                     return l;
                 case JsonValueKind.String: return e.GetString();
                 case JsonValueKind.Number: return e.TryGetInt64(out long n) ? (object)n : e.GetDouble();
