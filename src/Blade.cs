@@ -42,7 +42,7 @@ public class Blade : Gizmo {
 
 		// Hit radius is a quarter of the base texture width, checked even while the base is
 		// hidden.
-		this._radius = ((float)_base.textureRect.width) * 0.25f;
+		this._radius = _base.textureRect.width * 0.25f;
         this.range = 2f;
     }
 

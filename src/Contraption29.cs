@@ -36,7 +36,7 @@ public class Contraption29 : Contraption
 
 		// The extra phase step per line widens with slack, and is wider when the walls are not in
 		// sync.
-		var middleCell = inSync ? NMMath.Lerp(0.06f, 0.1f, slack) : NMMath.Lerp(0.1f, 0.15f, slack);
+		var phaseStepPerLine = inSync ? NMMath.Lerp(0.06f, 0.1f, slack) : NMMath.Lerp(0.1f, 0.15f, slack);
 		var path = contraptionSet.paths.GetObject();
 
 		// Higher difficulty brings the walls closer, from 5 down to 4.25.
@@ -71,14 +71,14 @@ public class Contraption29 : Contraption
 
 		for (int i = 0; i < amount; i++)
 		{
-			AddLine(contraptionSet, path2, step * i + 0.05f, (1 - (step * i)) - i * middleCell, true, currentDifficulty, inSync);
+			AddLine(contraptionSet, path2, step * i + 0.05f, (1 - (step * i)) - i * phaseStepPerLine, true, currentDifficulty, inSync);
 		}
 
 		for (int i = 0; i < amount; i++)
 		{
 			// Takes away the parent's 0.99 so these lines line up with path2's, then adds the sync
 			// offset.
-			AddLine(contraptionSet, path3, step * i - 0.99f + 0.05f, (1 - (step * i)) - i * middleCell + offset, false, currentDifficulty, inSync);
+			AddLine(contraptionSet, path3, step * i - 0.99f + 0.05f, (1 - (step * i)) - i * phaseStepPerLine + offset, false, currentDifficulty, inSync);
 		}
 
 
