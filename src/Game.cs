@@ -401,7 +401,7 @@ public class Game : FContainer
 		case (4): colorIndex = 4; break;
 		// Colour mode 5 picks a colour from the splatter position, so a replayed splatter gets the
 		// same colour each run; a negative sum wraps round to a valid index too.
-		case (5): colorIndex = (((int) x + (int) y) % Defines.SPLATTER_COLORS.Length + Defines.SPLATTER_COLORS.Length) % Defines.SPLATTER_COLORS.Length; break;
+		case (5): colorIndex = RXMath.Mod((int) x + (int) y, Defines.SPLATTER_COLORS.Length); break;
 		}
 		
 		splatter.color = Defines.SPLATTER_COLORS[colorIndex];
